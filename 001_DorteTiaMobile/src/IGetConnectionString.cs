@@ -1,0 +1,10 @@
+namespace DorteTia.Mobile
+{
+    /// <summary>
+    /// Shared code gets the connection string through this call alone.
+    /// </summary>
+    public interface IGetConnectionString
+    {
+        string GetConnectionString();
+    }
+}
