@@ -1,4 +1,3 @@
-using DorteTia.Mobile.Controls.Rendering;
 using DorteTia.Mobile.Geo;
 using DorteTia.Mobile.Model;
 using DorteTia.Mobile.Views;

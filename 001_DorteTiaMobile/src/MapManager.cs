@@ -69,7 +69,7 @@ namespace DorteTia.Mobile
         public void AddShape(Shape shape)
         {
             App.Map.Shapes.Add(shape);
-            ApplicationManager.MapShapeAddedObservers.Notify(new object[] { });
+            ApplicationManager.MapShapeAddedObservers.Notify(new object[] { shape });
         }
 
         /// <exclude />
@@ -163,8 +163,8 @@ namespace DorteTia.Mobile
         public bool isPointInPolygon(Point tap, IEnumerable<Point> points)
         {
             int intersectCount = 0;
-            // j is Count-2, so the loop walks edges from vertex 0 up to vertex Count-2. For a
-            // 4-point list that is edges 0-1 and 1-2, with no closing edge.
+            // j is Count-2, so the loop walks every edge from 0-1 up to (Count-2)-(Count-1); a
+            // polygon closes when its last point repeats the first.
             int j = points.Count() - 2;
             if (j < -1)
             {
@@ -177,7 +177,7 @@ namespace DorteTia.Mobile
                 return (tap.X == vertA.X && tap.Y == vertA.Y);
             }
             Point vertB = vertices[1];
-            for (int i = 0; i < j; i++)
+            for (int i = 0; i <= j; i++)
             {
                 vertB = vertices[i + 1];
                 if (RayCastIntersect(tap, vertA, vertB))

@@ -4,8 +4,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using XLabs.Ioc;
-using XLabs.Platform.Services.Geolocation;
 
 namespace DorteTia.Mobile.Networking
 {

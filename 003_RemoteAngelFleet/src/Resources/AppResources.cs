@@ -1,4 +1,4 @@
-namespace Resources
+namespace RemoteAngelFleet.Resources
 {
 	using System.Reflection;
 	using System.Resources;

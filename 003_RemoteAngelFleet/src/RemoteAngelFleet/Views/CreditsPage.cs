@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using Resources;
+using RemoteAngelFleet.Resources;
 
 using DorteTia.Mobile.Application;
 

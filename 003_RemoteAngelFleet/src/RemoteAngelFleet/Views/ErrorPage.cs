@@ -1,3 +1,4 @@
+using RemoteAngelFleet.Resources;
 using DorteTia.Mobile.Application;
 using Xamarin.Forms;
 
@@ -7,7 +8,7 @@ namespace RemoteAngelFleet.Views
     {
         public ErrorPage()
         {
-            this.Title = Resources.AppResources.AppTitle;
+            this.Title = AppResources.AppTitle;
         }
 
         protected override void OnInitializeWebViewAsync(ExtendedWebView webView)

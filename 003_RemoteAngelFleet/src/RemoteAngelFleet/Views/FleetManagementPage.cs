@@ -1,12 +1,11 @@
+using RemoteAngelFleet.Resources;
 using DorteTia.Mobile;
 using DorteTia.Mobile.Model;
 using Alrifen.Dialogs;
 using Alrifen.InfoSmartCity.Common.Model.Integration;
 using Alrifen.Mobile.Model;
-using Alrifen.Mobile.Services;
 using Microsoft.AspNet.SignalR.Client;
 using RemoteAngelFleet.Services.Business;
-using RemoteAngelFleet.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +47,7 @@ namespace RemoteAngelFleet.Views
 
         private FleetManagementPage()
         {
-            Title = Resources.AppResources.RATitle;
+            Title = AppResources.RATitle;
 
             // The map is a single App-wide instance, created on first use and reused by this page,
             // so clearing or resizing it here affects every other user of it.
@@ -121,7 +120,7 @@ namespace RemoteAngelFleet.Views
                 HasShadow = false
             };
 
-            _dateTimeFormat = Resources.AppResources.DateTimeFormat;
+            _dateTimeFormat = AppResources.DateTimeFormat;
         }
 
         public void StandByEnabler(bool enabled)
@@ -306,13 +305,13 @@ namespace RemoteAngelFleet.Views
 
             if (vehicle != null)
             {
-                Title = Resources.AppResources.TrackingStr + " - " + vehicle.LicensePlate;
+                Title = AppResources.TrackingStr + " - " + vehicle.LicensePlate;
             }
         }
 
         private void RemoveMapTitle()
         {
-            Title = Resources.AppResources.AppTitle;
+            Title = AppResources.AppTitle;
         }
 
         /// <summary>
@@ -330,7 +329,7 @@ namespace RemoteAngelFleet.Views
                 case Device.Android:
                     height = 40;
                     break;
-                case Device.WinPhone:
+                case "WinPhone":
                     height = 35;
                     break;
             }
@@ -343,7 +342,7 @@ namespace RemoteAngelFleet.Views
             _btnSelectMapType = new Button()
             {
                 FontSize = 15.0,
-                Text = " " + Resources.AppResources.SatString + " ",
+                Text = " " + AppResources.SatString + " ",
                 TextColor = Color.FromRgb(0, 119, 119),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Center,
@@ -391,12 +390,12 @@ namespace RemoteAngelFleet.Views
             switch (App.Map.MapType)
             {
                 case MapType.Street:        // from "map" to "hybrid"
-                    _btnSelectMapType.Text = " " + Resources.AppResources.MapString + " ";
+                    _btnSelectMapType.Text = " " + AppResources.MapString + " ";
                     App.Map.MapType = MapType.Hybrid;
                     break;
 
                 case MapType.Hybrid:        // from "hybrid" to "map"
-                    _btnSelectMapType.Text = " " + Resources.AppResources.SatString + " ";
+                    _btnSelectMapType.Text = " " + AppResources.SatString + " ";
                     App.Map.MapType = MapType.Street;
                     break;
             }
@@ -468,7 +467,7 @@ namespace RemoteAngelFleet.Views
                 case Device.Android:
                     absLayoutPos = App.AbsoluteLayoutPosition.TopRight;
                     break;
-                case Device.WinPhone:
+                case "WinPhone":
                     absLayoutPos = App.AbsoluteLayoutPosition.TopRight;
                     break;
             }
@@ -557,7 +556,7 @@ namespace RemoteAngelFleet.Views
                         ToolbarItems.Remove(_itemVehiclesList);
                     }
 
-                    _itemVehiclesList = new ToolbarItem(Resources.AppResources.VehiclesListStr, "ic_vehicle_list.png", BtnVehiclesList_Clicked, ToolbarItemOrder.Default, 0);
+                    _itemVehiclesList = new ToolbarItem(AppResources.VehiclesListStr, "ic_vehicle_list.png", BtnVehiclesList_Clicked, ToolbarItemOrder.Default, 0);
                     ToolbarItems.Add(_itemVehiclesList);
                     AddMapTypeButton();
 
@@ -611,7 +610,7 @@ namespace RemoteAngelFleet.Views
 
                 if (_itemSelectInterval == null || !ToolbarItems.Contains(_itemSelectInterval))
                 {
-                    _itemSelectInterval = new ToolbarItem(Resources.AppResources.SelectIntervalStr, "ic_interval_dialog.png", BtnSelectInterval_Clicked, ToolbarItemOrder.Default, 0);
+                    _itemSelectInterval = new ToolbarItem(AppResources.SelectIntervalStr, "ic_interval_dialog.png", BtnSelectInterval_Clicked, ToolbarItemOrder.Default, 0);
                     ToolbarItems.Add(_itemSelectInterval);
                 }
 
@@ -769,7 +768,7 @@ namespace RemoteAngelFleet.Views
         {
             if (_intervalDialog == null)
             {
-                _intervalDialog = new CustomIntervalDialog(DateTime.Now.AddHours(-2), DateTime.Now, Resources.AppResources.DateFormat);
+                _intervalDialog = new CustomIntervalDialog(DateTime.Now.AddHours(-2), DateTime.Now, AppResources.DateFormat);
 
                 _intervalDialog.OnButtonClicked += IntervalButtonClicked;
 
@@ -809,8 +808,8 @@ namespace RemoteAngelFleet.Views
                 // On Windows Phone the dialog stays open while its picker is open; otherwise it
                 // would be removed out from under it. OnAppearing clears PickerOpened so that a
                 // later close succeeds.
-                if ((Device.RuntimePlatform != Device.WinPhone) ||
-                    (Device.RuntimePlatform == Device.WinPhone &&
+                if ((Device.RuntimePlatform != "WinPhone") ||
+                    (Device.RuntimePlatform == "WinPhone" &&
                     !_intervalDialog.PickerOpened))
                 {
                     _layout.Children.Remove(_intervalDialog);

@@ -1,3 +1,4 @@
+using RemoteAngelFleet.Resources;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,7 +8,6 @@ using Alrifen.Mobile.SignalR;
 using RemoteAngelFleet.Components;
 using RemoteAngelFleet.Models;
 using RemoteAngelFleet.Services.Business;
-using RemoteAngelFleet.Services.Lang;
 using Xamarin.Forms;
 namespace RemoteAngelFleet.Views
 {
@@ -78,7 +78,7 @@ namespace RemoteAngelFleet.Views
 
             _searchBar = new SearchBar
             {
-                Placeholder = Resources.AppResources.SearchBarTip,
+                Placeholder = AppResources.SearchBarTip,
                 HeightRequest = 50,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 TextColor = SetColor(Device.RuntimePlatform),
@@ -304,7 +304,7 @@ namespace RemoteAngelFleet.Views
                 case Device.Android:
                     color = Color.White;
                     break;
-                case Device.WinPhone:
+                case "WinPhone":
                     color = Color.FromHex("#587997");
                     break;
             }

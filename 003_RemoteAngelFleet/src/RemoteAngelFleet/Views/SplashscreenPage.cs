@@ -1,11 +1,8 @@
 using DorteTia.Mobile;
 using DorteTia.Mobile.DataAccess;
-using DorteTia.Mobile.Handlers;
 using DorteTia.Mobile.Application;
 using DorteTia.Mobile.Threading;
-using Alrifen.InfoSmartCity.Client.Common.Views;
 using Alrifen.InfoSmartCity.Common.Model.Integration;
-using RemoteAngelFleet.DataAccess;
 using RemoteAngelFleet.Services.Business;
 using System;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 using DorteTia.Mobile;
-using Resources;
+using RemoteAngelFleet.Resources;
 using XLabs.Forms.Controls;
 
 namespace RemoteAngelFleet.Views

@@ -1,7 +1,6 @@
 using XLabs.Forms.Controls;
 using Xamarin.Forms;
 
-using RemoteAngelFleet.Services.Model;
 using DorteTia.Mobile;
 
 namespace RemoteAngelFleet.Views

@@ -5,16 +5,13 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 
-using DorteTia.Mobile.Extensions;
 using DorteTia.Mobile.Model;
 using DorteTia.Mobile.Views;
-using Alrifen.InfoSmartCity.Common.Helpers;
 using Alrifen.InfoSmartCity.Common.Model;
 using Alrifen.InfoSmartCity.Common.Model.Integration;
 
 using RemoteAngelFleet.Resources;
 using RemoteAngelFleet.Services.Business;
-using RemoteAngelFleet.Views.Common;
 
 namespace RemoteAngelFleet.Views
 {
@@ -154,7 +151,7 @@ namespace RemoteAngelFleet.Views
 				case Device.Android:
 					searchBarTxtColor = Color.White;
 					break;
-				case Device.WinPhone:
+				case "WinPhone":
 					searchBarTxtColor = Color.FromHex("#587997");
 					break;
 			}
@@ -178,7 +175,7 @@ namespace RemoteAngelFleet.Views
         /// </summary>
         private void _listView_Refreshing(object sender, EventArgs e)
         {
-            ((System.Collections.ObjectModel.Collection<RemoteAngelFleet.VehicleItem>)(_listSource)).Clear();
+            ((System.Collections.ObjectModel.Collection<RemoteAngelFleet.Views.VehicleItem>)(_listSource)).Clear();
         }
 
         protected override void OnSizeAllocated(double width, double height)
@@ -196,7 +193,7 @@ namespace RemoteAngelFleet.Views
 		/// </summary>
 		private void VehiclesListPage_Disappearing(object sender, EventArgs e)
 		{
-            ((System.Collections.ObjectModel.Collection<RemoteAngelFleet.VehicleItem>)(_listSource)).Clear();
+            ((System.Collections.ObjectModel.Collection<RemoteAngelFleet.Views.VehicleItem>)(_listSource)).Clear();
         }
 
 		/// <summary>

@@ -7,14 +7,11 @@ using RemoteAngelFleet;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using DorteTia.Mobile.Extensions;
 using DorteTia.Mobile.Networking;
-using DorteTia.Mobile.Networking.Http.Headers;
-using DorteTia.Mobile.OfflineStore.WebSql;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Connectivity;
 using Alrifen.InfoSmartCity.Common.Model.Integration;
-using DorteTia.Mobile.App;
+using DorteTia.Mobile;
 using Alrifen.Mobile;
 
 namespace RemoteAngelFleet.Services.Business
@@ -105,7 +102,7 @@ namespace RemoteAngelFleet.Services.Business
         {
             // The cache entry is written only by GetFleetListAsync. A value stored under this key
             // that is not a FleetList reads as null here and triggers a refetch.
-            var fleetList = ApplicationManager.Get("CACHED_FLEETLIST") as FleetList;
+            var fleetList = App.ApplicationManager.Get("CACHED_FLEETLIST") as FleetList;
 
             if (fleetList == null)
             {
@@ -131,7 +128,7 @@ namespace RemoteAngelFleet.Services.Business
             if (myResult != null)
             {
                 // Only a non-null response overwrites the cached fleet list.
-                ApplicationManager.Set("CACHED_FLEETLIST", myResult);
+                App.ApplicationManager.Set("CACHED_FLEETLIST", myResult);
             }
 
             return myResult;

@@ -1,0 +1,8 @@
+using System;
+
+namespace DorteTia.Mobile.Networking
+{
+    public class NotConnectedException : Exception
+    {
+    }
+}
