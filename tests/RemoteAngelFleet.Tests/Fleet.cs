@@ -1,0 +1,32 @@
+extern alias fleet;
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RemoteAngelFleet.Tests
+{
+    /// <summary>
+    /// The fleet server stand-in on a free port of 127.0.0.1, the app pointed at it through
+    /// REMOTEANGEL_BASEADDRESS, and the shared library started as the platform starts it.
+    /// </summary>
+    public static class Fleet
+    {
+        public static string BaseAddress { get; }
+
+        static Fleet()
+        {
+            var server = fleet::FleetServer.FleetServerHost.StartAsync("http://127.0.0.1:0").GetAwaiter().GetResult();
+            BaseAddress = server.Urls.First() + "/";
+            Environment.SetEnvironmentVariable("REMOTEANGEL_BASEADDRESS", BaseAddress);
+            Forms.Init(null, null);
+            new DorteTia.Mobile.App();
+        }
+
+        public static void Start()
+        {
+        }
+    }
+}
