@@ -64,11 +64,10 @@ namespace RemoteAngelFleet.Components {
         private static int _listCount;
 
         /// <summary>
-        /// The page is looked up again here when the static initializer found none.
+        /// The page is looked up again here, so the cells act on the device page shown last.
         /// </summary>
         public SetDeviceCell()
         {
-            if(_setDevicePage == null)
             { _setDevicePage = NavigationController.GetDevicePage(); }
             Image img = new Image { HeightRequest = 50, WidthRequest = 50, Aspect= Aspect.AspectFit, HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
 
