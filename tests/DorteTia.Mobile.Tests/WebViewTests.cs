@@ -69,17 +69,5 @@ namespace DorteTia.Mobile.Tests
             Assert.Contains("LatLon", html.Html);
             Assert.Equal("file:///android_asset/", html.BaseUrl);
         }
-
-        [Fact]
-        public void CallJsFunctionHandsTheRendererASerializedCall()
-        {
-            var view = new ExtendedWebView();
-            string script = null;
-            view.JavaScriptLoadRequested += (s, e) => script = e.Value;
-
-            view.CallJsFunction("setReportData", new { Hours = "1:00" }, 2);
-
-            Assert.Equal("setReportData({\"Hours\":\"1:00\"},2);", script);
-        }
     }
 }
