@@ -100,6 +100,7 @@ namespace Android.App
         public static Type Start(string folder = null)
         {
             Xamarin.Forms.Forms.Init(null, null);
+            Android.OS.Process.Killed.Reset();
             var type = AppAssemblies(folder ?? AppContext.BaseDirectory)
                 .SelectMany(a => a.GetTypes())
                 .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)

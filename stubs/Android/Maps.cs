@@ -278,6 +278,9 @@ namespace Android.Gms.Maps
 
         public MapView(Android.Content.Context context) : base(context) { }
 
+        /// <summary>The map on screen (for the user's taps).</summary>
+        public GoogleMap Map => _map;
+
         /// <summary>The map is handed over once it is ready, after the caller's work.</summary>
         public void GetMapAsync(GoogleMap.IOnMapReadyCallback callback) => MainThread.Post(() => callback.OnMapReady(_map));
     }

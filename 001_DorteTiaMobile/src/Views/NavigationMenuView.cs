@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using DorteTia.Mobile.Model;
 namespace DorteTia.Mobile.Views
@@ -48,6 +49,9 @@ namespace DorteTia.Mobile.Views
 					if (doOverride)
 						await (Detail as NavigationPage).PopAsync();
 
+					// Pushing a page that is already in the stack does nothing, so it is moved to the top.
+					if ((Detail as NavigationPage).CurrentPage != page && (Detail as NavigationPage).Navigation.NavigationStack.Contains(page))
+						(Detail as NavigationPage).Navigation.RemovePage(page);
 					await (Detail as NavigationPage).PushAsync(page);
 				}
 				else

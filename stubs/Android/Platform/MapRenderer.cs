@@ -45,6 +45,13 @@ namespace Xamarin.Forms.Maps.Android
             MessagingCenter.Subscribe<Map, MapSpan>(this, MoveMessageName, (map, span) => MoveToRegion(span), e.NewElement);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                MessagingCenter.Unsubscribe<Map, MapSpan>(this, MoveMessageName);
+            base.Dispose(disposing);
+        }
+
         void GoogleMap.IOnMapReadyCallback.OnMapReady(GoogleMap map)
         {
             NativeMap = map;

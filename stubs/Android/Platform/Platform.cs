@@ -160,11 +160,16 @@ namespace Xamarin.Forms.Platform.Android
             if (root != s_root)
             {
                 if (s_root != null)
+                {
                     s_root.DescendantAdded -= OnDescendantAdded;
+                    s_root.DescendantRemoved -= OnDescendantRemoved;
+                    Unrender(s_root);
+                }
                 s_root = root;
                 if (root != null)
                 {
                     root.DescendantAdded += OnDescendantAdded;
+                    root.DescendantRemoved += OnDescendantRemoved;
                     Render(root);
                     root.Layout(new Rectangle(0, 0, Device.Info.ScaledScreenSize.Width, Device.Info.ScaledScreenSize.Height));
                 }
@@ -201,6 +206,23 @@ namespace Xamarin.Forms.Platform.Android
         static void OnDescendantAdded(object sender, ElementEventArgs e)
         {
             Render(e.Element);
+        }
+
+        static void OnDescendantRemoved(object sender, ElementEventArgs e)
+        {
+            Unrender(e.Element);
+        }
+
+        /// <summary>A view leaving the screen loses its renderers, as Android disposes them.</summary>
+        static void Unrender(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                Unrender(child);
+            if (element is VisualElement visual && s_renderers.TryGetValue(visual, out var renderer))
+            {
+                s_renderers.Remove(visual);
+                renderer.Dispose();
+            }
         }
 
         /// <summary>Gives the element and its children their renderers, as Android's platform does.</summary>

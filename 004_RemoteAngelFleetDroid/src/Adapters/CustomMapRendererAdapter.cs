@@ -1,0 +1,65 @@
+using System.Globalization;
+using Alrifen.Mobile.Model;
+using Android.Gms.Maps.Model;
+using DorteTia.Mobile.Droid;
+
+namespace RemoteAngelFleet.Droid.Adapters
+{
+    /// <summary>
+    /// The app's markers: a vehicle icon per state (as the vehicle lists show it), a coloured pin for
+    /// the route's first position, its stopovers and clusters; title and snippet from the pin.
+    /// </summary>
+    public static class CustomMapRendererAdapter
+    {
+        public static MarkerOptions CreateMarkerOptions(CustomMapRenderer renderer, MarkerOptions options, DroidAnnotation annotation)
+        {
+            var pinPoint = annotation.PinPoint;
+            if (annotation.Cluster != null)
+            {
+                return options.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueAzure))
+                    .SetTitle(annotation.Cluster.Annotations.Count.ToString())
+                    .SetSnippet(string.Join(", ", annotation.Cluster.Annotations.ConvertAll(a => a.Pin.Label)));
+            }
+            if (pinPoint is VehiclePinPoint vehicle)
+            {
+                return options.SetIcon(VehicleIcon(vehicle.State)).SetTitle(vehicle.GetTitle()).SetSnippet(vehicle.GetSnippet());
+            }
+            if (pinPoint is StartRoutePinPoint last)
+            {
+                return options.SetIcon(VehicleIcon(last.State)).SetTitle(Format(last.PositionDate)).SetSnippet(last.Speed + " km/h");
+            }
+            if (pinPoint is EndRoutePinPoint first)
+            {
+                return options.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueGreen)).SetTitle(Format(first.PositionDate)).SetSnippet(first.Speed + " km/h");
+            }
+            if (pinPoint is StopoverPinPoint stop)
+            {
+                return options.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueOrange)).SetTitle(stop.Duration).SetSnippet(Format(stop.StartDate) + " - " + Format(stop.EndDate));
+            }
+            return options;
+        }
+
+        /// <summary>
+        /// Halt ("V" in the fleet list) is the active icon and Run ("R") the stopped one, as in the lists.
+        /// </summary>
+        public static BitmapDescriptor VehicleIcon(VehiclePinPointState state)
+        {
+            switch (state)
+            {
+                case VehiclePinPointState.Halt:
+                    return BitmapDescriptorFactory.FromResource(Resource.Drawable.ic_mezzo_attivo);
+                case VehiclePinPointState.Run:
+                    return BitmapDescriptorFactory.FromResource(Resource.Drawable.ic_mezzo_fermo);
+                case VehiclePinPointState.Stopover:
+                    return BitmapDescriptorFactory.FromResource(Resource.Drawable.ic_privacy_list);
+                default:
+                    return BitmapDescriptorFactory.FromResource(Resource.Drawable.ic_mezzo_no_gps);
+            }
+        }
+
+        private static string Format(System.DateTime date)
+        {
+            return date.ToString("g", CultureInfo.CurrentCulture);
+        }
+    }
+}
