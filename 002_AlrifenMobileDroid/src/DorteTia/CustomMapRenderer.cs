@@ -196,7 +196,7 @@ namespace DorteTia.Mobile.Droid
             e.Handled = false;
             if (_markerPins.TryGetValue(e.Marker.Id, out var pinPoint) && !(pinPoint is AnnotationCluster<DroidAnnotation, Point>))
             {
-                RemoteAngelFleet.BaseNavigationController.Notify("CustomPinClicked", pinPoint);
+                ApplicationManager.DispatchCommand(this, new EventCommandArgs("CustomPinClicked", new object[] { pinPoint }));
             }
         }
 
