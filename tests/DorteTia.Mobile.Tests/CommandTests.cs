@@ -56,6 +56,23 @@ namespace DorteTia.Mobile.Tests
         }
 
         [Fact]
+        public void AppReportsWhenItsPageTurns()
+        {
+            var page = new ContentPage();
+            var seen = new List<StackOrientation>();
+            App.OrientationChangedHandler turned = (orientation, e) => seen.Add(orientation);
+            App.OnOrientationChanged += turned;
+
+            App.SetMainPage(page);
+            page.Layout(new Rectangle(0, 0, 800, 400));
+            page.Layout(new Rectangle(0, 0, 900, 300));
+            page.Layout(new Rectangle(0, 0, 400, 800));
+            App.OnOrientationChanged -= turned;
+
+            Assert.Equal(new[] { StackOrientation.Horizontal, StackOrientation.Vertical }, seen);
+        }
+
+        [Fact]
         public void SuspendedCollectionRaisesOneResetOnResume()
         {
             var collection = new SmartObservableCollection<int>();
