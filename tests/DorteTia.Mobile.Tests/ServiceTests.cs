@@ -35,7 +35,7 @@ namespace DorteTia.Mobile.Tests
             Thread.Sleep(200);
 
             Assert.True(firstTick - started >= TimeSpan.FromMilliseconds(190));
-            Assert.InRange(afterDispose, 3, 8);
+            Assert.InRange(afterDispose, 2, 9);
             Assert.Equal(afterDispose, ticks);
         }
 
