@@ -34,8 +34,6 @@ namespace Android.App
 
         public bool IsFinishing { get; private set; }
 
-        public bool IsDestroyed { get; private set; }
-
         /// <summary>The activity in front, resumed.</summary>
         public static Activity Current { get; private set; }
 
@@ -61,7 +59,6 @@ namespace Android.App
                 }
                 OnStop();
                 s_running.Remove(this);
-                IsDestroyed = true;
                 OnDestroy();
             });
         }

@@ -89,8 +89,6 @@ namespace XLabs.Forms.Controls
             _registeredActions[name] = action;
         }
 
-        public bool RemoveCallback(string name) => _registeredActions.Remove(name);
-
         public bool TryGetAction(string name, out Action<string> action) => _registeredActions.TryGetValue(name, out action);
 
         public void InjectJavaScript(string script)

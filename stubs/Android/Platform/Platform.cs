@@ -181,7 +181,7 @@ namespace Xamarin.Forms.Platform.Android
             var leaf = root;
             while (true)
             {
-                var next = leaf is MasterDetailPage md ? md.Detail : leaf is NavigationPage nav ? nav.CurrentPage : leaf is TabbedPage tabs ? tabs.CurrentPage : null;
+                var next = leaf is MasterDetailPage md ? md.Detail : leaf is NavigationPage nav ? nav.CurrentPage : null;
                 if (next == null)
                     break;
                 leaf.PropertyChanged += OnPropertyChanged;
