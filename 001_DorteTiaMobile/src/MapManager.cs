@@ -223,8 +223,12 @@ namespace DorteTia.Mobile
             }
 
             // Line through A and B solved for the longitude at the tap's latitude. Example:
-            // A(0,0), B(2,2), tap latitude 1 gives m=1, bee=0, x=1. A vertical edge makes m
-            // infinite.
+            // A(0,0), B(2,2), tap latitude 1 gives m=1, bee=0, x=1. A side along a meridian has
+            // no slope to solve: it crosses the ray when it lies east of the tap.
+            if (aX == bX)
+            {
+                return aX > pX;
+            }
             double m = (aY - bY) / (aX - bX);
             double bee = (-aX) * m + aY;
             double x = (pY - bee) / m;

@@ -1,4 +1,3 @@
-[assembly: Xamarin.Forms.ExportRenderer(typeof(DorteTia.Mobile.MapManager), typeof(Alrifen.Mobile.Droid.CustomMapRenderer))]
 namespace Alrifen.Mobile.Droid
 {
     public class MainActivity : DorteTia.Mobile.Droid.MainActivity

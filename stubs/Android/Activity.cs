@@ -44,6 +44,9 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
 
+        /// <summary>The back key: with nothing else to take it, the activity finishes.</summary>
+        public virtual void OnBackPressed() => Finish();
+
         /// <summary>Android creates, starts and resumes the activity after the caller's work.</summary>
         public void StartActivity(Type type) => Launch(type);
 

@@ -13,7 +13,7 @@ namespace Android.Content.Res
 {
     public class Resources
     {
-        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { Density = 3f, WidthPixels = 1080, HeightPixels = 1920 };
+        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { Density = 3f };
     }
 }
 
@@ -28,8 +28,6 @@ namespace Android.Util
     public class DisplayMetrics
     {
         public float Density { get; set; }
-        public int WidthPixels { get; set; }
-        public int HeightPixels { get; set; }
     }
 
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3 }

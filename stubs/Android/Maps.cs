@@ -34,11 +34,9 @@ namespace Android.Gms.Maps.Model
 
     public static class BitmapDescriptorFactory
     {
-        public const float HueRed = 0, HueOrange = 30, HueGreen = 120, HueAzure = 210;
+        public const float HueOrange = 30, HueGreen = 120, HueAzure = 210;
 
         public static BitmapDescriptor FromResource(int resourceId) => new BitmapDescriptor(resourceId, -1);
-
-        public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor(0, HueRed);
 
         public static BitmapDescriptor DefaultMarker(float hue) => new BitmapDescriptor(0, hue);
     }
@@ -125,14 +123,6 @@ namespace Android.Gms.Maps.Model
         public float Width { get; }
     }
 
-    public sealed class CameraPosition : Java.Lang.Object
-    {
-        internal CameraPosition(LatLng target, float zoom) { Target = target; Zoom = zoom; }
-
-        public LatLng Target { get; }
-        public float Zoom { get; }
-    }
-
     public sealed class VisibleRegion : Java.Lang.Object
     {
         internal VisibleRegion(LatLngBounds bounds) { LatLngBounds = bounds; }
@@ -172,13 +162,12 @@ namespace Android.Gms.Maps
 
     public sealed class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0, MapTypeNormal = 1, MapTypeSatellite = 2, MapTypeTerrain = 3, MapTypeHybrid = 4;
+        public const int MapTypeNormal = 1, MapTypeSatellite = 2, MapTypeHybrid = 4;
 
         LatLngBounds _bounds = new LatLngBounds(new LatLng(-60, -180), new LatLng(60, 180));
         int _nextId;
 
         public int MapType { get; set; } = MapTypeNormal;
-        public bool MyLocationEnabled { get; set; }
 
         /// <summary>What the map shows (the device's screen).</summary>
         public List<Marker> Markers { get; } = new List<Marker>();
@@ -186,9 +175,6 @@ namespace Android.Gms.Maps
         public IInfoWindowAdapter InfoWindowAdapter { get; private set; }
         public Marker InfoWindowMarker { get; internal set; }
         public Android.Views.View InfoWindow { get; internal set; }
-
-        public CameraPosition CameraPosition =>
-            new CameraPosition(_bounds.Center, (float)Math.Log(360 / Math.Max(_bounds.Northeast.Longitude - _bounds.Southwest.Longitude, 1e-6), 2));
 
         public Projection Projection => new Projection(_bounds);
 
@@ -225,8 +211,6 @@ namespace Android.Gms.Maps
             _bounds = update.Bounds;
             MainThread.Post(() => CameraIdle?.Invoke(this, EventArgs.Empty));
         }
-
-        public void AnimateCamera(CameraUpdate update) => MoveCamera(update);
 
         /// <summary>The user taps a marker: unless a handler consumes it, its info window opens.</summary>
         public void TapMarker(Marker marker)

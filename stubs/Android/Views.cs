@@ -35,15 +35,13 @@ namespace Android.Graphics.Drawables
     {
         public ShapeType Shape { get; private set; }
         public int Color { get; private set; }
-        public int StrokeWidth { get; private set; }
-        public int StrokeColor { get; private set; }
         public float CornerRadius { get; private set; }
 
         public void SetShape(ShapeType shape) => Shape = shape;
 
         public void SetColor(int argb) => Color = argb;
 
-        public void SetStroke(int width, int color) { StrokeWidth = width; StrokeColor = color; }
+        public void SetStroke(int width, int color) { }
 
         public void SetCornerRadius(float radius) => CornerRadius = radius;
     }
@@ -76,10 +74,6 @@ namespace Android.Views
         public StatusBarVisibility SystemUiVisibility { get; set; }
         public Drawable Background { get; private set; }
         public int PaddingLeft { get; private set; }
-        public int PaddingTop { get; private set; }
-        public int PaddingRight { get; private set; }
-        public int PaddingBottom { get; private set; }
-        public bool HasFocus { get; private set; }
 
         public event EventHandler Click;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
@@ -88,7 +82,7 @@ namespace Android.Views
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
-            PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom;
+            PaddingLeft = left;
         }
 
         /// <summary>The user's tap.</summary>
@@ -96,25 +90,6 @@ namespace Android.Views
         {
             Click?.Invoke(this, EventArgs.Empty);
             return Click != null;
-        }
-
-        public bool RequestFocus()
-        {
-            if (!HasFocus)
-            {
-                HasFocus = true;
-                FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
-            }
-            return true;
-        }
-
-        public void ClearFocus()
-        {
-            if (HasFocus)
-            {
-                HasFocus = false;
-                FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
-            }
         }
 
         public class FocusChangeEventArgs : EventArgs
@@ -133,8 +108,6 @@ namespace Android.Views
 
         public ViewGroup(Context context) : base(context) { }
 
-        public int ChildCount => _children.Count;
-
         public View GetChildAt(int index) => _children[index];
 
         public void AddView(View child) => _children.Add(child);
@@ -145,10 +118,9 @@ namespace Android.Views
     public class Window
     {
         public View DecorView { get; } = new View();
-        public Android.Graphics.Color StatusBarColor { get; private set; }
         public WindowManagerFlags Flags { get; private set; }
 
-        public void SetStatusBarColor(Android.Graphics.Color color) => StatusBarColor = color;
+        public void SetStatusBarColor(Android.Graphics.Color color) { }
 
         public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
 
@@ -211,13 +183,11 @@ namespace Android.App
         {
             _listener = listener;
             _picker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
-            Is24HourView = is24HourView;
         }
 
         /// <summary>The dialog on screen, if any.</summary>
         public static TimePickerDialog Shown { get; private set; }
 
-        public bool Is24HourView { get; }
         public int Hour => _picker.Hour;
         public int Minute => _picker.Minute;
 

@@ -124,8 +124,6 @@ namespace Android.Webkit
 
         public static CookieManager Instance { get; } = new CookieManager();
 
-        public void SetAcceptCookie(bool accept) { }
-
         public void SetCookie(string url, string value)
         {
             if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.Scheme.StartsWith("http"))
@@ -140,7 +138,5 @@ namespace Android.Webkit
             var header = _cookies.GetCookieHeader(uri);
             return header.Length == 0 ? null : header;
         }
-
-        public void Flush() { }
     }
 }

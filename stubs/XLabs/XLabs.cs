@@ -29,8 +29,6 @@ namespace XLabs.Serialization
     public interface IJsonSerializer
     {
         string Serialize<T>(T obj);
-
-        T Deserialize<T>(string data);
     }
 }
 
@@ -39,8 +37,6 @@ namespace XLabs.Serialization.JsonNET
     public class JsonSerializer : IJsonSerializer
     {
         public string Serialize<T>(T obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj);
-
-        public T Deserialize<T>(string data) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(data);
     }
 }
 

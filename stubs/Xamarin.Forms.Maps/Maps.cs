@@ -31,9 +31,7 @@ namespace Xamarin.Forms.Maps
 
         public double Meters { get; }
         public double Kilometers => Meters / 1000;
-        public double Miles => Meters / MetersPerMile;
 
-        public static Distance FromMeters(double meters) => new Distance(meters);
         public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000);
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
     }
@@ -52,7 +50,6 @@ namespace Xamarin.Forms.Maps
         public Position Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-        public Distance Radius => Distance.FromKilometers(Math.Min(LatitudeDegrees, LongitudeDegrees) / 360 * EarthCircumferenceKm / 2);
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {

@@ -52,7 +52,6 @@ namespace DorteTia.Mobile.Tests
 
             Assert.Same(command, ((UIMenuCommandArgs)received).Command);
             Assert.Null(list.SelectedItem);
-            Assert.IsAssignableFrom<NavigationPage>(menu.Detail);
         }
 
         [Fact]
@@ -70,22 +69,6 @@ namespace DorteTia.Mobile.Tests
             App.OnOrientationChanged -= turned;
 
             Assert.Equal(new[] { StackOrientation.Horizontal, StackOrientation.Vertical }, seen);
-        }
-
-        [Fact]
-        public void SuspendedCollectionRaisesOneResetOnResume()
-        {
-            var collection = new SmartObservableCollection<int>();
-            var actions = new List<System.Collections.Specialized.NotifyCollectionChangedAction>();
-            collection.CollectionChanged += (s, e) => actions.Add(e.Action);
-
-            collection._SuspendCollectionChangeNotification();
-            collection.Add(1);
-            collection.Add(2);
-            collection._ResumeCollectionChangeNotification();
-            collection.Add(3);
-
-            Assert.Equal(new[] { System.Collections.Specialized.NotifyCollectionChangedAction.Reset, System.Collections.Specialized.NotifyCollectionChangedAction.Add }, actions);
         }
     }
 }

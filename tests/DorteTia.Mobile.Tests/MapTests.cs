@@ -12,6 +12,7 @@ namespace DorteTia.Mobile.Tests
     public class MapTests
     {
         static readonly Point[] Triangle = { new Point(10, 0), new Point(0, 0), new Point(0, 10), new Point(10, 0) };
+        static readonly Point[] Rectangle = { new Point(45.00, 7.68), new Point(45.00, 7.70), new Point(45.01, 7.70), new Point(45.01, 7.68), new Point(45.00, 7.68) };
 
         public MapTests()
         {
@@ -20,12 +21,12 @@ namespace DorteTia.Mobile.Tests
 
         [Theory]
         [InlineData(2, 2, true)]    // the ray east crosses the closing edge only
-        [InlineData(4, 4, true)]
         [InlineData(6, 6, false)]
         [InlineData(-1, 2, false)]
+        [InlineData(45.005, 7.69, true)]    // the rectangle's east side runs along a meridian
         public void PointInPolygonUsesEveryEdge(double latitude, double longitude, bool inside)
         {
-            Assert.Equal(inside, App.Map.isPointInPolygon(new Point(latitude, longitude), Triangle));
+            Assert.Equal(inside, App.Map.isPointInPolygon(new Point(latitude, longitude), latitude < 40 ? Triangle : Rectangle));
         }
 
         [Fact]

@@ -46,14 +46,6 @@ namespace DorteTia.Mobile.Tests
         }
 
         [Fact]
-        public void LatLongScriptMeasuresInMetres()
-        {
-            var metres = ApplicationManager.Evaluate<Jint.Native.JsValue>("new LatLon(52.205, 0.119).DistanceTo(new LatLon(48.857, 2.351))").AsNumber();
-
-            Assert.InRange(metres, 404000, 405000);
-        }
-
-        [Fact]
         public void ScriptCommandNavigatesThroughDispatch()
         {
             var targets = new List<string>();

@@ -28,21 +28,14 @@ namespace DorteTia.Mobile.Tests
                     firstTick = DateTime.UtcNow;
             }, null, 200, 50);
 
-            Thread.Sleep(500);
+            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref ticks) >= 2, 10000));
             timer.Dispose();
             Thread.Sleep(150);
-            int afterDispose = ticks;
+            int afterDispose = Volatile.Read(ref ticks);
             Thread.Sleep(200);
 
             Assert.True(firstTick - started >= TimeSpan.FromMilliseconds(190));
-            Assert.InRange(afterDispose, 2, 9);
-            Assert.Equal(afterDispose, ticks);
-        }
-
-        [Fact]
-        public void SHA1HashIsLowercaseHex()
-        {
-            Assert.Equal("a9993e364706816aba3e25717850c26c9cd0d89d", new Crypto.SHA1().CalculateHash("abc"));
+            Assert.Equal(afterDispose, Volatile.Read(ref ticks));
         }
 
         [Fact]

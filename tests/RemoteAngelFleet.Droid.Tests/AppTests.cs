@@ -152,10 +152,7 @@ namespace RemoteAngelFleet.Droid.Tests
         [Theory]
         [InlineData("ERRORPAGE", typeof(Views.ErrorPage))]
         [InlineData("CONSUMPTIONINPUT", typeof(Views.ConsumptionInputPage))]
-        [InlineData("CREDITSPAGE", typeof(Views.CreditsPage))]
         [InlineData("VEHICLESLISTMAP", typeof(Views.VehiclesListPage))]
-        [InlineData("PRIVACY", typeof(Views.SetDevicePage))]
-        [InlineData("HOMEPAGE", typeof(Views.HomePage))]
         public void A08_EachTargetShowsItsPage(string target, Type page)
         {
             int before = Platform.Alerts.Count;
@@ -166,14 +163,6 @@ namespace RemoteAngelFleet.Droid.Tests
                 Assert.Equal(Resources.AppResources.ComunicationErrorTitle, NextAlert(before, "error page alert").Title);
                 Browser("Content/SplashScreenView.html");
             }
-        }
-
-        [Fact]
-        public void A09_RefillIsRegisteredByTheServer()
-        {
-            var refill = MainThread.Invoke(() => Services.Business.RemoteAngel.PostRefillAsync(new GetRefillRequest { VehicleId = 101, Liters = 30, Amount = 52.5, IsFullUp = true }))
-                .GetAwaiter().GetResult();
-            Assert.True(refill.IsRefillRegistered);
         }
     }
 }

@@ -13,6 +13,7 @@ using Xamarin.Forms.Maps;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using FleetMode = RemoteAngelFleet.Views.FleetMode;
+using Point = DorteTia.Mobile.Model.Point;
 using static RemoteAngelFleet.Droid.Tests.Phone;
 
 namespace RemoteAngelFleet.Droid.Tests
@@ -28,9 +29,19 @@ namespace RemoteAngelFleet.Droid.Tests
 
         static Marker MarkerTitled(string title) => MainThread.Invoke(() => NativeMap.Markers.FirstOrDefault(m => m.Title == title));
 
+        static Marker MarkerOf(PinPoint pin) =>
+            MainThread.Invoke(() => NativeMap.Markers.First(m => m.Position.Latitude == pin.Pin.Position.Latitude && m.Position.Longitude == pin.Pin.Position.Longitude));
+
         static void Tap(Marker marker)
         {
             MainThread.Invoke(() => NativeMap.TapMarker(marker));
+            MainThread.WaitIdle();
+        }
+
+        /// <summary>The device's back key.</summary>
+        static void Back()
+        {
+            MainThread.Invoke(() => Android.App.Activity.Current.OnBackPressed());
             MainThread.WaitIdle();
         }
 
@@ -89,7 +100,7 @@ namespace RemoteAngelFleet.Droid.Tests
             Assert.Equal("4", cluster.Title);
             Assert.Contains("FG512KL", cluster.Snippet);
             Tap(cluster);
-            Assert.Equal(FleetMode.Default, FleetPage(FleetMode.Default).FleetMode);
+            FleetPage(FleetMode.Default);
             Assert.True(cluster.IsInfoWindowShown);
             var info = (Android.Widget.LinearLayout)MainThread.Invoke(() => NativeMap.InfoWindow);
             Assert.Equal("4", ((Android.Widget.TextView)info.GetChildAt(0)).Text);
@@ -119,7 +130,7 @@ namespace RemoteAngelFleet.Droid.Tests
         public void B04_TapOnTrackedPinOpensTheReportWithItsData()
         {
             var last = MainThread.Invoke(() => App.Map.PinPoints.OfType<StartRoutePinPoint>().Single());
-            Tap(MainThread.Invoke(() => NativeMap.Markers.First(m => m.Position.Latitude == last.Pin.Position.Latitude && m.Position.Longitude == last.Pin.Position.Longitude)));
+            Tap(MarkerOf(last));
             var report = WaitForScreen<Views.ReportPage>();
             Assert.False(MainThread.Invoke(() => Android.App.Activity.Current.Window.Flags.HasFlag(WindowManagerFlags.KeepScreenOn)));
             Assert.Equal(101, report.VehicleId);
@@ -182,6 +193,8 @@ namespace RemoteAngelFleet.Droid.Tests
             var page = FleetPage(FleetMode.HistoryTracking);
             Assert.Equal(102, page.VehicleId);
             WaitFor(() => NativeMap.Polylines.Count == 1 && NativeMap.Markers.Count > 1, "the history route");
+            var end = MainThread.Invoke(() => App.Map.PinPoints.OfType<EndRoutePinPoint>().Single());
+            Assert.Equal(Resource.Drawable.ic_mezzo_fermo, MarkerOf(end).Icon.ResourceId);
             Assert.False(MainThread.Invoke(() => Android.App.Activity.Current.Window.Flags.HasFlag(WindowManagerFlags.KeepScreenOn)));
 
             var dialog = OpenIntervalFromToolbar(page);
@@ -198,8 +211,48 @@ namespace RemoteAngelFleet.Droid.Tests
             Press(dialog, Resources.AppResources.OkString);
             WaitFor(() => !Find<Alrifen.Dialogs.IntervalDialog>(page).Any() && page.FleetMode == FleetMode.HistoryTracking, "history reloaded");
 
-            Assert.True(MainThread.Invoke(() => NavigationController.NavigateBack(page)));
+            Back();
             WaitForScreen<Views.VehiclesListPage>();
+        }
+
+        [Fact]
+        public void B07_BackKeyLeavesTrackingForTheOverviewMapThenThePage()
+        {
+            TapMenu("FLEETMANAGEMENT");
+            var page = FleetPage(FleetMode.Default);
+            WaitFor(() => PinsDrawn(NativeMap) == 4, "the fleet");
+            Tap(MarkerTitled("FG512KL"));
+            FleetPage(FleetMode.RealtimeTracking);
+            WaitFor(() => NativeMap.Polylines.Count == 1, "the route");
+
+            Back();
+            Assert.Same(page, FleetPage(FleetMode.Default));
+            WaitFor(() => NativeMap.Polylines.Count == 0 && PinsDrawn(NativeMap) == 4, "the overview map");
+            Back();
+            WaitFor(() => !(Screen is Views.FleetManagementPage), "the fleet page left");
+        }
+
+        [Fact]
+        public void B08_MapTapReachesTheScriptAndTheClosedShapeUnderIt()
+        {
+            TapMenu("FLEETMANAGEMENT");
+            FleetPage(FleetMode.Default);
+            var hits = new System.Collections.Generic.List<Point>();
+            var square = (Shape)new[] { new Point(41.90, 12.50), new Point(41.90, 12.55), new Point(41.95, 12.55), new Point(41.95, 12.50), new Point(41.90, 12.50) };
+            DorteTia.Mobile.MapManager.PolygonClickedEventHandler hit = (p, e) => hits.Add(p);
+            MainThread.Invoke(() =>
+            {
+                DorteTia.Mobile.ApplicationManager.Evaluate("var taps = []; onMapClicked(function (lat, lon) { taps.push(lat); });");
+                App.Map.Shapes.Add(square);
+                App.Map.OnPolygonClicked += hit;
+                NativeMap.TapMap(new LatLng(41.92, 12.52));
+                NativeMap.TapMap(new LatLng(41.99, 12.52));
+                App.Map.OnPolygonClicked -= hit;
+                App.Map.Shapes.Remove(square);
+            });
+
+            Assert.Equal(41.92, Assert.Single(hits).X);
+            Assert.Equal("41.92,41.99", MainThread.Invoke(() => DorteTia.Mobile.ApplicationManager.Evaluate<object>("taps.join(',')").ToString()));
         }
     }
 }

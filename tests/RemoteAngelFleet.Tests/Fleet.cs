@@ -14,13 +14,10 @@ namespace RemoteAngelFleet.Tests
     /// </summary>
     public static class Fleet
     {
-        public static string BaseAddress { get; }
-
         static Fleet()
         {
             var server = fleet::FleetServer.FleetServerHost.StartAsync("http://127.0.0.1:0").GetAwaiter().GetResult();
-            BaseAddress = server.Urls.First() + "/";
-            Environment.SetEnvironmentVariable("REMOTEANGEL_BASEADDRESS", BaseAddress);
+            Environment.SetEnvironmentVariable("REMOTEANGEL_BASEADDRESS", server.Urls.First() + "/");
             Forms.Init(null, null);
             new DorteTia.Mobile.App();
         }

@@ -12,6 +12,7 @@ using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
 using Point = DorteTia.Mobile.Model.Point;
 
+[assembly: ExportRenderer(typeof(DorteTia.Mobile.MapManager), typeof(Alrifen.Mobile.Droid.CustomMapRenderer))]
 namespace DorteTia.Mobile.Droid
 {
     /// <summary>

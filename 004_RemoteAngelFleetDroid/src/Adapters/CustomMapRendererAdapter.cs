@@ -6,8 +6,9 @@ using DorteTia.Mobile.Droid;
 namespace RemoteAngelFleet.Droid.Adapters
 {
     /// <summary>
-    /// The app's markers: a vehicle icon per state (as the vehicle lists show it), a coloured pin for
-    /// the route's first position, its stopovers and clusters; title and snippet from the pin.
+    /// The app's markers: a vehicle icon per state (as the vehicle lists show it) for the vehicles and
+    /// the route's EndRoutePinPoint, a coloured pin for its StartRoutePinPoint, its stopovers and
+    /// clusters; title and snippet from the pin.
     /// </summary>
     public static class CustomMapRendererAdapter
     {
@@ -24,13 +25,13 @@ namespace RemoteAngelFleet.Droid.Adapters
             {
                 return options.SetIcon(VehicleIcon(vehicle.State)).SetTitle(vehicle.GetTitle()).SetSnippet(vehicle.GetSnippet());
             }
-            if (pinPoint is StartRoutePinPoint last)
+            if (pinPoint is StartRoutePinPoint start)
             {
-                return options.SetIcon(VehicleIcon(last.State)).SetTitle(Format(last.PositionDate)).SetSnippet(last.Speed + " km/h");
+                return options.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueGreen)).SetTitle(Format(start.PositionDate)).SetSnippet(start.Speed + " km/h");
             }
-            if (pinPoint is EndRoutePinPoint first)
+            if (pinPoint is EndRoutePinPoint end)
             {
-                return options.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueGreen)).SetTitle(Format(first.PositionDate)).SetSnippet(first.Speed + " km/h");
+                return options.SetIcon(VehicleIcon(end.State)).SetTitle(Format(end.PositionDate)).SetSnippet(end.Speed + " km/h");
             }
             if (pinPoint is StopoverPinPoint stop)
             {

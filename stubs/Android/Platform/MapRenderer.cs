@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms.Maps.Android (FormsMaps.Init and the MapRenderer base): the map view with
 // its GoogleMap; map type, MoveToRegion and the camera's visible region follow the Map element.
+// Also stands in for XLabs.Platform (its AndroidDevice).
 using System.ComponentModel;
 using Android.Content;
 using Android.Gms.Maps;
@@ -10,9 +11,7 @@ namespace Xamarin
 {
     public static class FormsMaps
     {
-        public static bool IsInitialized { get; private set; }
-
-        public static void Init(global::Android.App.Activity activity, global::Android.OS.Bundle bundle) => IsInitialized = true;
+        public static void Init(global::Android.App.Activity activity, global::Android.OS.Bundle bundle) { }
     }
 }
 

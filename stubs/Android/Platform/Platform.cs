@@ -55,13 +55,18 @@ namespace Xamarin.Forms.Platform.Android
 
         public static int ToolbarResource { get; set; }
 
-        public static int TabLayoutResource { get; set; }
-
         protected void LoadApplication(Application application)
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Application.SetCurrentApplication(application);
             Platform.Attach(application);
+        }
+
+        /// <summary>The back key goes to the application's main page first, down to the page on screen.</summary>
+        public override void OnBackPressed()
+        {
+            if (_application?.MainPage?.SendBackButtonPressed() != true)
+                base.OnBackPressed();
         }
 
         protected override void OnStart()

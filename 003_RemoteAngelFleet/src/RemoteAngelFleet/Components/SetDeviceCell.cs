@@ -1,9 +1,9 @@
-using RemoteAngelFleet.Resources;
 using System;
 
 using Xamarin.Forms;
 using Alrifen.InfoSmartCity.Common.Model.Integration;
 using RemoteAngelFleet.Models;
+using RemoteAngelFleet.Resources;
 using Alrifen.Mobile.SignalR;
 using RemoteAngelFleet.Services.Business;
 using DorteTia.Mobile;
@@ -75,10 +75,10 @@ namespace RemoteAngelFleet.Components {
             img.SetBinding<SetDeviceItem>(Image.SourceProperty, m => m.ImageSource);
 
             Label id = new Label { FontAttributes=FontAttributes.Bold, FontSize=12, TextColor=Color.FromHex("#666") };
-            id.SetBinding(Label.TextProperty, new Binding("IconText", BindingMode.Default, null, null, AppResources.IdListItemLabel + ": {0}"));
+            id.SetBinding(Label.TextProperty, new Binding("IconText", BindingMode.Default, null, null, Resources.AppResources.IdListItemLabel + ": {0}"));
 
             Label lic = new Label { FontAttributes = FontAttributes.Bold, FontSize = 12, TextColor = Color.FromHex("#666") };
-            lic.SetBinding(Label.TextProperty, new Binding("LicensePlate", BindingMode.Default, null, null, AppResources.LicensePlateListItemLabel + ": {0}"));
+            lic.SetBinding(Label.TextProperty, new Binding("LicensePlate", BindingMode.Default, null, null, Resources.AppResources.LicensePlateListItemLabel + ": {0}"));
 
             // _switcher is reassigned by each new cell; the handler reads the sender, not this
             // field.

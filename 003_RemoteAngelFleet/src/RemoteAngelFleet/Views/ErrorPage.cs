@@ -1,5 +1,5 @@
-using RemoteAngelFleet.Resources;
 using DorteTia.Mobile.Application;
+using RemoteAngelFleet.Resources;
 using Xamarin.Forms;
 
 namespace RemoteAngelFleet.Views

@@ -1,10 +1,10 @@
-using RemoteAngelFleet.Resources;
 using DorteTia.Mobile;
 using DorteTia.Mobile.Model;
 using Alrifen.Dialogs;
 using Alrifen.InfoSmartCity.Common.Model.Integration;
 using Alrifen.Mobile.Model;
 using Microsoft.AspNet.SignalR.Client;
+using RemoteAngelFleet.Resources;
 using RemoteAngelFleet.Services.Business;
 using System;
 using System.Collections.Generic;
@@ -214,6 +214,11 @@ namespace RemoteAngelFleet.Views
             // appears; Disappearing removes it again.
             App.OnOrientationChanged -= OnMapOrientationChanged;
             App.OnOrientationChanged += OnMapOrientationChanged;
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            return NavigationController.NavigateBack(this) || base.OnBackButtonPressed();
         }
 
         protected void ZoomOut()

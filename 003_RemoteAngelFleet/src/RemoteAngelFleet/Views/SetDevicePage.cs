@@ -1,4 +1,3 @@
-using RemoteAngelFleet.Resources;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,6 +6,7 @@ using Alrifen.InfoSmartCity.Common.Model.Integration;
 using Alrifen.Mobile.SignalR;
 using RemoteAngelFleet.Components;
 using RemoteAngelFleet.Models;
+using RemoteAngelFleet.Resources;
 using RemoteAngelFleet.Services.Business;
 using Xamarin.Forms;
 namespace RemoteAngelFleet.Views

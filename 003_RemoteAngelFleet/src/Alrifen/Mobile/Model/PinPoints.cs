@@ -48,7 +48,6 @@ namespace Alrifen.Mobile.Model
     {
         public DateTime PositionDate { get; set; }
         public string Speed { get; set; }
-        public VehiclePinPointState State { get; set; }
     }
 
     public class EndRoutePinPoint : CustomPinPoint

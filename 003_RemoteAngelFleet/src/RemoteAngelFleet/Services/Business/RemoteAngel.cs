@@ -11,7 +11,7 @@ using DorteTia.Mobile.Networking;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Connectivity;
 using Alrifen.InfoSmartCity.Common.Model.Integration;
-using DorteTia.Mobile;
+using static DorteTia.Mobile.App;
 using Alrifen.Mobile;
 
 namespace RemoteAngelFleet.Services.Business
@@ -102,7 +102,7 @@ namespace RemoteAngelFleet.Services.Business
         {
             // The cache entry is written only by GetFleetListAsync. A value stored under this key
             // that is not a FleetList reads as null here and triggers a refetch.
-            var fleetList = App.ApplicationManager.Get("CACHED_FLEETLIST") as FleetList;
+            var fleetList = ApplicationManager.Get("CACHED_FLEETLIST") as FleetList;
 
             if (fleetList == null)
             {
@@ -128,7 +128,7 @@ namespace RemoteAngelFleet.Services.Business
             if (myResult != null)
             {
                 // Only a non-null response overwrites the cached fleet list.
-                App.ApplicationManager.Set("CACHED_FLEETLIST", myResult);
+                ApplicationManager.Set("CACHED_FLEETLIST", myResult);
             }
 
             return myResult;
