@@ -164,5 +164,32 @@ namespace RemoteAngelFleet.Droid.Tests
                 Browser("Content/SplashScreenView.html");
             }
         }
+
+        [Fact]
+        public void A09_SplashSignsInWithTheStoredProfileThenShowsHome()
+        {
+            var token = Services.Business.RemoteAngel.UserProfile.Token;
+            MainThread.Invoke(() => BaseNavigationController.NavigateTo("SPLASHSCREEN"));
+            WaitForScreen<Views.SplashscreenPage>();
+            Browser("Content/SplashScreenView.html");
+            WaitForScreen<Views.HomePage>();
+            Assert.Equal("demo", Services.Business.RemoteAngel.UserProfile.Username);
+            Assert.NotEqual(token, Services.Business.RemoteAngel.UserProfile.Token);
+        }
+
+        [Fact]
+        public void A10_HomePageOpensTheDeviceBrowserAndShowsItsBusyIndicator()
+        {
+            var page = WaitForScreen<Views.HomePage>();
+            var browser = Browser("Content/HomePageView.html");
+            PageCalls(browser, "openDeviceBrowser", "\"https://example.org/fleet?id=7\"");
+            Assert.Equal(new Uri("https://example.org/fleet?id=7"), Platform.OpenedUris.Last());
+            var indicator = Find<ActivityIndicator>(page).Single();
+            Func<bool> busy = () => indicator.IsVisible && indicator.IsRunning && page.IsBusy && !page.Content.IsEnabled;
+            PageCalls(browser, "showBusyIndicator", "null");
+            Assert.True(MainThread.Invoke(busy));
+            PageCalls(browser, "hideBusyIndicator", "null");
+            Assert.False(MainThread.Invoke(() => indicator.IsVisible || indicator.IsRunning || page.IsBusy || !page.Content.IsEnabled));
+        }
     }
 }
