@@ -185,9 +185,8 @@ namespace RemoteAngelFleet.Droid.Tests
             PageCalls(browser, "openDeviceBrowser", "\"https://example.org/fleet?id=7\"");
             Assert.Equal(new Uri("https://example.org/fleet?id=7"), Platform.OpenedUris.Last());
             var indicator = Find<ActivityIndicator>(page).Single();
-            Func<bool> busy = () => indicator.IsVisible && indicator.IsRunning && page.IsBusy && !page.Content.IsEnabled;
             PageCalls(browser, "showBusyIndicator", "null");
-            Assert.True(MainThread.Invoke(busy));
+            Assert.True(MainThread.Invoke(() => indicator.IsVisible && indicator.IsRunning && page.IsBusy && !page.Content.IsEnabled));
             PageCalls(browser, "hideBusyIndicator", "null");
             Assert.False(MainThread.Invoke(() => indicator.IsVisible || indicator.IsRunning || page.IsBusy || !page.Content.IsEnabled));
         }
