@@ -163,8 +163,8 @@ namespace DorteTia.Mobile
         public bool isPointInPolygon(Point tap, IEnumerable<Point> points)
         {
             int intersectCount = 0;
-            // j is Count-2, so the loop walks every edge from 0-1 up to (Count-2)-(Count-1); a
-            // polygon closes when its last point repeats the first.
+            // j is Count-2, so the loop walks every edge from 0-1 up to (Count-2)-(Count-1), then
+            // the closing edge from the last point back to the first.
             int j = points.Count() - 2;
             if (j < -1)
             {
@@ -177,9 +177,9 @@ namespace DorteTia.Mobile
                 return (tap.X == vertA.X && tap.Y == vertA.Y);
             }
             Point vertB = vertices[1];
-            for (int i = 0; i <= j; i++)
+            for (int i = 0; i <= j + 1; i++)
             {
-                vertB = vertices[i + 1];
+                vertB = vertices[(i + 1) % vertices.Length];
                 if (RayCastIntersect(tap, vertA, vertB))
                 {
                     intersectCount++;

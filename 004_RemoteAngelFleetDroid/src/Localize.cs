@@ -20,9 +20,9 @@ namespace RemoteAngelFleet.Droid
         /// </summary>
         public CultureInfo GetCurrentCultureInfo()
         {
-            // Java writes locales as "en_US" while .NET expects "en-US", so the underscore is
-            // swapped for a hyphen before building the culture.
-            return new CultureInfo(Locale.Default.ToString().Replace("_", "-"));
+            // Java's ToString writes locales as "en_US" or "sr_RS_#Latn"; the language tag
+            // ("en-US", "sr-Latn-RS") is the form .NET expects.
+            return new CultureInfo(Locale.Default.ToLanguageTag());
         }
 
         #endregion

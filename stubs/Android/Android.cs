@@ -30,14 +30,22 @@ namespace Java.Util
 {
     public sealed class Locale
     {
-        readonly string _name;
+        readonly string _tag;
 
-        Locale(string name) { _name = name; }
+        Locale(string tag) { _tag = tag; }
 
-        /// <summary>The device's locale, from the process culture ("it_IT").</summary>
-        public static Locale Default => new Locale(CultureInfo.CurrentCulture.Name.Replace("-", "_"));
+        /// <summary>The device's locale, from the process culture.</summary>
+        public static Locale Default => new Locale(CultureInfo.CurrentCulture.Name);
 
-        public override string ToString() => _name;
+        public string ToLanguageTag() => _tag;
+
+        /// <summary>Java's form: language_COUNTRY, and _#Script when there is one ("it_IT", "sr_RS_#Latn").</summary>
+        public override string ToString()
+        {
+            var parts = _tag.Split('-');
+            var script = Array.Find(parts, p => p.Length == 4);
+            return script == null ? string.Join("_", parts) : parts[0] + "_" + Array.Find(parts, p => p != parts[0] && p != script) + "_#" + script;
+        }
     }
 }
 

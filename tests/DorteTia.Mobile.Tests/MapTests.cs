@@ -11,7 +11,7 @@ namespace DorteTia.Mobile.Tests
 {
     public class MapTests
     {
-        static readonly Point[] Triangle = { new Point(10, 0), new Point(0, 0), new Point(0, 10), new Point(10, 0) };
+        static readonly Point[] Triangle = { new Point(10, 0), new Point(0, 0), new Point(0, 10) };
         static readonly Point[] Rectangle = { new Point(45.00, 7.68), new Point(45.00, 7.70), new Point(45.01, 7.70), new Point(45.01, 7.68), new Point(45.00, 7.68) };
 
         public MapTests()

@@ -20,15 +20,16 @@ namespace RemoteAngelFleet.Droid.Tests
             MainThread.Invoke(() => ((IEnumerable)list.ItemsSource).Cast<Models.SetDeviceItem>().ToArray());
 
         /// <summary>The user flips the switch in the vehicle's row.</summary>
-        static void Toggle(ListView list, int vehicleId)
+        static Components.ListSwitch Toggle(ListView list, int vehicleId)
         {
-            MainThread.Invoke(() =>
+            return MainThread.Invoke(() =>
             {
                 var items = ((IEnumerable)list.ItemsSource).Cast<Models.SetDeviceItem>().ToList();
                 var cell = (ViewCell)list.TemplatedItems[items.FindIndex(i => i.ID == vehicleId)];
                 var toggle = Find<Components.ListSwitch>(cell.View).Single();
                 Assert.True(toggle.IsEnabled);
                 toggle.IsToggled = !toggle.IsToggled;
+                return toggle;
             });
         }
 
@@ -48,6 +49,19 @@ namespace RemoteAngelFleet.Droid.Tests
             var list = OpenSettings("VEHICLESLISTENGINELOCK");
             Assert.DoesNotContain(DeviceItems(list), i => i.ID == 102 && i.SettingStatus);
             int before = Platform.Alerts.Count;
+            var answer = Platform.AlertAnswer;
+            try
+            {
+                Platform.AlertAnswer = _ => false;
+                Toggle(list, 102);
+                NextAlert(before, "confirmation to cancel");
+                WaitFor(() => !DeviceItems(list).Single(i => i.ID == 102).SettingStatus, "the switch back off on cancel");
+            }
+            finally
+            {
+                Platform.AlertAnswer = answer;
+            }
+            before = Platform.Alerts.Count;
             var toggled = DeviceItems(list).Single(i => i.ID == 102);
             Toggle(list, 102);
             Assert.Equal(Resources.AppResources.EngineLockConfirmationStr, NextAlert(before, "confirmation").Message);
@@ -67,6 +81,18 @@ namespace RemoteAngelFleet.Droid.Tests
             Toggle(list, 104);
             WaitFor(() => DeviceItems(list).Any(i => i.ID == 104 && !i.SettingStatus && i != toggled), "privacy off after the server's message");
             Assert.Equal(before, Platform.Alerts.Count);
+
+            var server = Services.Business.RemoteAngel.BaseAddress;
+            try
+            {
+                Services.Business.RemoteAngel.BaseAddress = "http://127.0.0.1:9/";
+                var toggle = Toggle(list, 104);
+                WaitFor(() => toggle.IsEnabled, "the switch enabled again after the request failed");
+            }
+            finally
+            {
+                Services.Business.RemoteAngel.BaseAddress = server;
+            }
         }
 
         [Fact]
@@ -105,8 +131,8 @@ namespace RemoteAngelFleet.Droid.Tests
             {
                 CultureInfo.CurrentCulture = new CultureInfo("it-IT");
                 Assert.Equal("it-IT", new Localize().GetCurrentCultureInfo().Name);
-                CultureInfo.CurrentCulture = new CultureInfo("en-US");
-                Assert.Equal("en-US", DependencyService.Get<ILocalize>().GetCurrentCultureInfo().Name);
+                CultureInfo.CurrentCulture = new CultureInfo("sr-Latn-RS");
+                Assert.Equal("sr-Latn-RS", DependencyService.Get<ILocalize>().GetCurrentCultureInfo().Name);
             }
             finally
             {

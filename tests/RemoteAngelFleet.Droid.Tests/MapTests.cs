@@ -130,8 +130,10 @@ namespace RemoteAngelFleet.Droid.Tests
         public void B04_TapOnTrackedPinOpensTheReportWithItsData()
         {
             var last = MainThread.Invoke(() => App.Map.PinPoints.OfType<StartRoutePinPoint>().Single());
-            Tap(MarkerOf(last));
-            var report = WaitForScreen<Views.ReportPage>();
+            MainThread.Invoke(() => App.ApplicationManager.Set("CACHED_FLEETLIST", null));
+            var shown = System.Threading.Tasks.Task.Run(() => { Tap(MarkerOf(last)); return WaitForScreen<Views.ReportPage>(); });
+            Assert.True(shown.Wait(TimeSpan.FromSeconds(30)), "the report page fetches the fleet list it has not cached without blocking the main thread");
+            var report = shown.Result;
             Assert.False(MainThread.Invoke(() => Android.App.Activity.Current.Window.Flags.HasFlag(WindowManagerFlags.KeepScreenOn)));
             Assert.Equal(101, report.VehicleId);
             Assert.EndsWith("FG512KL", report.Title);
@@ -172,6 +174,7 @@ namespace RemoteAngelFleet.Droid.Tests
             MainThread.Invoke(() => browser.Scripts.Clear());
             Press(dialog, Resources.AppResources.OkString);
             WaitFor(() => !Find<Alrifen.Dialogs.IntervalDialog>(report).Any() && Script(browser, "setReportData") != null, "reload for the interval");
+            MainThread.Invoke(() => renderer.SetElement(null));
         }
 
         [Fact]
@@ -181,10 +184,23 @@ namespace RemoteAngelFleet.Droid.Tests
             var list = WaitForScreen<Views.VehiclesListPage>();
             var listView = Find<Views.VehicleListView>(list).Single();
             WaitSteady(() => ((System.Collections.IEnumerable)listView.ItemsSource).Cast<Views.VehicleItem>().Count() >= 4, "the list");
+            var server = Services.Business.RemoteAngel.BaseAddress;
+            try
+            {
+                Services.Business.RemoteAngel.BaseAddress = "http://127.0.0.1:9/";
+                int failed = Platform.Alerts.Count;
+                MainThread.Invoke(() => ((IListViewController)listView).SendRefreshing());
+                Assert.Equal(Resources.AppResources.ComunicationErrorTitle, NextAlert(failed, "connection alert for the unreachable server").Title);
+            }
+            finally
+            {
+                Services.Business.RemoteAngel.BaseAddress = server;
+            }
             MainThread.Invoke(() => ((IListViewController)listView).SendRefreshing());
             WaitFor(() => !listView.IsRefreshing && ((System.Collections.IEnumerable)listView.ItemsSource).Cast<Views.VehicleItem>().Count() == 4, "the list pulled to refresh");
             var items = MainThread.Invoke(() => ((System.Collections.IEnumerable)listView.ItemsSource).Cast<Views.VehicleItem>().ToList());
             Assert.Equal(new[] { "DZ871MN", "FG512KL", "EK204RT", "GB339TS" }, items.Select(i => i.LicensePlate));
+            items[0].Driver = null;
             MainThread.Invoke(() => Find<SearchBar>(list).Single().Text = "ek2");
             var found = MainThread.Invoke(() => ((System.Collections.IEnumerable)listView.ItemsSource).Cast<Views.VehicleItem>().ToList());
             Assert.Equal("EK204RT", Assert.Single(found).LicensePlate);

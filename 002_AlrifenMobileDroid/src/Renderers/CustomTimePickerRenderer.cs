@@ -26,6 +26,8 @@ namespace Alrifen.Mobile.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<TimePicker> e)
         {
             base.OnElementChanged(e);
+            if (e.NewElement == null)
+                return;
 
             SetNativeControl(new EditText(Forms.Context));
             Control.Click += Control_Click;
@@ -56,8 +58,7 @@ namespace Alrifen.Mobile.Droid.Renderers
 
         private void ShowTimePicker()
         {
-            // The dialog is built only once and keeps the time it first opened with, since later
-            // changes to Element.Time are not passed back to it.
+            // The dialog is built only once; each later open sets it to the current Element.Time.
             if (dialog == null)
             {
                 dialog = new TimePickerDialog(
@@ -68,6 +69,8 @@ namespace Alrifen.Mobile.Droid.Renderers
                     is24Hour);
 
             }
+            else
+                dialog.UpdateTime(Element.Time.Hours, Element.Time.Minutes);
 
             dialog.Show();
         }

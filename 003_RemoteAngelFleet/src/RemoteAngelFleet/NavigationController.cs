@@ -117,14 +117,11 @@ namespace RemoteAngelFleet
 
             foreach (DorteTia.Mobile.Model.UICommand command in _navigationCommands)
             {
-                foreach (Alrifen.InfoSmartCity.Common.Model.Integration.ServiceDictionary role in userRoles)
+                // A command with no Roles list is shown to every user. Otherwise it is shown once
+                // when one of the user's service codes appears in its Roles.
+                if (command.Roles == null || userRoles.Any(role => command.Roles.Contains(role.ServiceCode)))
                 {
-                    // A command with no Roles list is shown to every user. Otherwise it is shown
-                    // when one of the user's service codes appears in its Roles.
-                    if (command.Roles == null || command.Roles.Contains(role.ServiceCode))
-                    {
-                        commands.Add(command);
-                    }
+                    commands.Add(command);
                 }
             }
 
@@ -144,15 +141,11 @@ namespace RemoteAngelFleet
             //to build homepage featured button
             foreach (DorteTia.Mobile.Model.UICommand command in _navigationCommands)
             {
-                //take roles of every elements
-                foreach (Alrifen.InfoSmartCity.Common.Model.Integration.ServiceDictionary role in userRoles)
+                // Commands whose Roles contain "AUTH" are kept out of the home page, even when the
+                // user has a matching role. They can still appear in the menu.
+                if (command.Roles == null || (userRoles.Any(role => command.Roles.Contains(role.ServiceCode)) && !command.Roles.Contains("AUTH")))
                 {
-                    // Commands whose Roles contain "AUTH" are kept out of the home page, even when
-                    // the user has a matching role. They can still appear in the menu.
-                    if (command.Roles == null || (command.Roles.Contains(role.ServiceCode) && !command.Roles.Contains("AUTH")))
-                    {
-                        features.Add(new Models.Feature(command.Key, command.HomePageIcon, command.Key));
-                    }
+                    features.Add(new Models.Feature(command.Key, command.HomePageIcon, command.Key));
                 }
             }
 
@@ -226,7 +219,7 @@ namespace RemoteAngelFleet
 
                         // A Stationary pin opens realtime tracking. Any other state opens the
                         // history track.
-                        if (pinpoint.State == VehiclePinPointState.Stationary)
+                        if (pinpoint?.State == VehiclePinPointState.Stationary)
                         {
                             _fleetManagementPage.FleetMode = Views.FleetMode.RealtimeTracking;
                         }
@@ -474,7 +467,7 @@ namespace RemoteAngelFleet
 
                             // A list state of "V" is treated as stationary and opens realtime
                             // tracking. Every other state is treated as moving and opens history.
-                            if (vehicle.State == "V")
+                            if (vehicle?.State == "V")
                             {
                                 _fleetManagementPage.FleetMode = Views.FleetMode.RealtimeTracking;
                                 _fleetManagementPage.VehicleState = VehiclePinPointState.Stationary;

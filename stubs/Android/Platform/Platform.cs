@@ -143,7 +143,9 @@ namespace Xamarin.Forms.Platform.Android
             {
                 Alerts.Add(alert);
                 Console.WriteLine($"[alert] {alert.Title}: {alert.Message}");
-                alert.SetResult(alert.Accept != null && AlertAnswer(alert));
+                // The user answers once the dialog is on screen, in a later turn of the main loop.
+                var answer = alert.Accept != null && AlertAnswer(alert);
+                global::Android.OS.MainThread.Post(() => alert.SetResult(answer));
             });
             Update();
         }

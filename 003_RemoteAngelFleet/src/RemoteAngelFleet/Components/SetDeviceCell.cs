@@ -37,7 +37,7 @@ namespace RemoteAngelFleet.Components {
             BindableProperty.Create("TextOn", typeof(string), typeof(ListSwitch), AppResources.TextOn);
         
         public readonly BindableProperty TextOffProperty =
-            BindableProperty.Create("TextOn", typeof(string), typeof(ListSwitch), AppResources.TextOff);
+            BindableProperty.Create("TextOff", typeof(string), typeof(ListSwitch), AppResources.TextOff);
 
 
         /// <summary>
@@ -141,6 +141,7 @@ namespace RemoteAngelFleet.Components {
                 if(commandId == 6) {
                     ((ListSwitch)sender).IsEnabled = false;
                     await RemoteAngel.SetPrivacy(new SetPrivacyRequestModel { CommandId = commandId, VehicleId = switchedItem.ID, Enabled = switchedItem.SettingStatus });
+                    switcher.IsEnabled = true;
                 } else {
                     // This call is not awaited, so the busy flag is cleared before the user has
                     // answered the alert.

@@ -74,17 +74,24 @@ namespace RemoteAngelFleet.Views
             {
                 try
                 {
-                    // On cancel nothing is sent and the switch is left as the user set it.
+                    // On cancel nothing is sent and the switch is put back as it was.
                     if (alertResult)
                     {
-                        // The switch is disabled before the call and is not re-enabled here, even
-                        // if Invoke throws.
+                        // The switch is disabled before the call; a failed call enables it again.
                         switcher.IsEnabled = false;
                         await hub.Invoke("Send", customerId, item.ID, commandId, Convert.ToInt32(switcher.IsToggled));
+                    }
+                    else
+                    {
+                        // IsSearching keeps the Toggled handler from asking about the switch back.
+                        ((SetDevicePage)page).IsSearching = true;
+                        switcher.IsToggled = !switcher.IsToggled;
+                        ((SetDevicePage)page).IsSearching = false;
                     }
                 }
                 catch (Exception)
                 {
+                    switcher.IsEnabled = true;
                     // Show error
                     Device.BeginInvokeOnMainThread(() =>
                         {

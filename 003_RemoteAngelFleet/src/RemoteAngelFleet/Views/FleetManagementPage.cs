@@ -785,13 +785,12 @@ namespace RemoteAngelFleet.Views
         {
             if (args.Target == "SET")
             {
-                _startDate = args.StartDate;
-                _endDate = args.EndDate;
-
-                // Intervals longer than 24 hours are rejected and the dialog stays open. A
-                // negative span (end before start) passes this test.
-                if ((_endDate - _startDate).TotalHours <= 24)
+                // Intervals longer than 24 hours, or ending before they start, are rejected and the
+                // dialog stays open; the fields keep the last accepted dates.
+                if ((args.EndDate - args.StartDate).TotalHours <= 24 && args.EndDate >= args.StartDate)
                 {
+                    _startDate = args.StartDate;
+                    _endDate = args.EndDate;
                     DoCenterRegion = true;
                     FleetMode = FleetMode.HistoryTracking;
                     Refresh();

@@ -103,9 +103,9 @@ namespace RemoteAngelFleet.Views
             // that feature is enabled. Every path ends in exactly one SendReportData call, so the
             // web view always gets data or the user an error.
             await RetrieveVehicleRoute(VehicleId, _startDate, _endDate).ContinueWith(task => {
-                // A null route means the request returned nothing; SendReportData(null) shows the
-                // connection error instead of an empty report.
-                if (task.Result != null)
+                // A failed request or a null route means the request returned nothing;
+                // SendReportData(null) shows the connection error instead of an empty report.
+                if (!task.IsFaulted && task.Result != null)
                 {
                     CalcReportData(task.Result).ContinueWith(task2 =>
                     {
@@ -371,13 +371,12 @@ namespace RemoteAngelFleet.Views
         {
             if (args.Target == "SET")
             {
-                _startDate = args.StartDate;
-                _endDate = args.EndDate;
-
-                // Intervals over 24 hours are rejected and the dialog stays open; the chosen dates
-                // are still kept in the fields.
-                if ((_endDate - _startDate).TotalHours <= 24.0)
+                // Intervals over 24 hours, or ending before they start, are rejected and the dialog
+                // stays open; the fields keep the last accepted dates.
+                if ((args.EndDate - args.StartDate).TotalHours <= 24.0 && args.EndDate >= args.StartDate)
                 {
+                    _startDate = args.StartDate;
+                    _endDate = args.EndDate;
                     // The dialog is discarded rather than hidden, so the next open builds a new
                     // one seeded with the current dates.
                     CloseIntervalDialog();

@@ -153,8 +153,8 @@ namespace RemoteAngelFleet.Views
                         RefreshList();
                     });
             });
-            // Returning true keeps this 5-second check running for as long as the timer lives.
-            // Each tick with no connection starts another connect attempt.
+            // This 5-second check runs while the page is in the navigation stack and ends once it
+            // is popped. Each tick with no connection starts another connect attempt.
             Device.StartTimer(TimeSpan.FromSeconds(5.0), () =>
             {
                 if (!SignalRClient.IsConnected)
@@ -183,7 +183,7 @@ namespace RemoteAngelFleet.Views
                         }
                     );
                 }
-                return true;
+                return Parent != null;
             });
             // Every server message triggers a full reload on the UI thread.
             _signalRClient.OnMessageReceived += () =>
@@ -209,13 +209,12 @@ namespace RemoteAngelFleet.Views
         }
 
         /// <summary>
-        /// The list is cleared before the request, so it stays empty while the fetch is pending. A
+        /// The list is cleared once the request returns, so overlapping reloads don't append twice. A
         /// null result, or a null result list, shows the connection alert. An empty list shows
         /// none.
         /// </summary>
         private async void RefreshList()
         {
-            _listSource.Clear();
             _listView.IsRefreshing = true;
             // Modes without a case keep the previous CommandId.
             switch (SetDeviceMode)
@@ -234,6 +233,7 @@ namespace RemoteAngelFleet.Views
                     break;
             }
             DeviceSettingsList deviceList = await RetrieveDeviceSettingsList(CommandId);
+            _listSource.Clear();
             if (deviceList != null && deviceList.DeviceSettingsResultList != null)
             {
                 foreach (DeviceSettings device in deviceList.DeviceSettingsResultList)
@@ -269,7 +269,7 @@ namespace RemoteAngelFleet.Views
                 // Matches ignore case by lowering both sides. The result is a plain sequence over
                 // _listSource, so reloads made while a filter is active don't reach the list view
                 // until the text changes again.
-                _listView.ItemsSource = _listSource.Where(x => x.IconText.ToLower().Contains(filter.ToLower()) || x.LicensePlate.ToLower().Contains(filter.ToLower()));
+                _listView.ItemsSource = _listSource.Where(x => (x.IconText ?? "").ToLower().Contains(filter.ToLower()) || x.LicensePlate.ToLower().Contains(filter.ToLower()));
             }
             _listView.EndRefresh();
             IsSearching = false;

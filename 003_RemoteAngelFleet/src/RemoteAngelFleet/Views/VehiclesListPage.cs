@@ -228,18 +228,18 @@ namespace RemoteAngelFleet.Views
 				_listView.ItemsSource =  _listSource;
 			else
 				_listView.ItemsSource = _listSource.Where(x =>
-                     x.IconText.ToLower().Contains(filter.ToLower()) ||
+                     (x.IconText ?? "").ToLower().Contains(filter.ToLower()) ||
                      x.LicensePlate.ToLower().Contains(filter.ToLower()) ||
-                     x.Driver.ToLower().Contains(filter.ToLower()));
+                     (x.Driver ?? "").ToLower().Contains(filter.ToLower()));
 			_listView.EndRefresh();
 		}
 
 		private async Task<List<Vehicle>> RetrieveVehiclesList()
 		{
-            // Only one retrieval runs at a time; an overlapping call returns null at once instead
-            // of waiting for the one in progress.
+            // Only one retrieval runs at a time; an overlapping call returns an empty list at once
+            // instead of waiting for the one in progress, which fills the list.
             if (_yetRetrieving)
-                return null;
+                return new List<Vehicle>();
             
             try
             {                
@@ -247,7 +247,7 @@ namespace RemoteAngelFleet.Views
                 this.IsBusy = true;
 				// Higher Status values come first; vehicles with equal Status are ordered by
 				// license plate ascending.
-				var list = (await RemoteAngel.GetFleetListAsync()).Fleet
+				var list = (await RemoteAngel.GetFleetListAsync())?.Fleet
 					.OrderByDescending(v => v.Status)
 					.ThenBy(v => v.LicensePlate)
 					.ToList();

@@ -106,10 +106,11 @@ namespace RemoteAngelFleet.Services.Business
 
             if (fleetList == null)
             {
-                // Blocks the calling thread until the fetch completes. If UserProfile is null this
-                // throws, wrapped in an AggregateException. A null result is returned as is and
-                // not cached, so the next call tries the network again.
-                fleetList = GetFleetListAsync().Result;
+                // Blocks the calling thread until the fetch completes; the fetch runs on the thread
+                // pool, so a caller on the UI thread does not wait on its own continuations. If
+                // UserProfile is null this throws, wrapped in an AggregateException. A null result
+                // is returned as is and not cached, so the next call tries the network again.
+                fleetList = Task.Run(GetFleetListAsync).Result;
             }
 
             return fleetList;
