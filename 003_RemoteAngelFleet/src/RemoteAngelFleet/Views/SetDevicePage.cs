@@ -209,7 +209,7 @@ namespace RemoteAngelFleet.Views
         }
 
         /// <summary>
-        /// The list is cleared once the request returns, so overlapping reloads don't append twice. A
+        /// The list is cleared when the fetch returns, so overlapping reloads don't both append. A
         /// null result, or a null result list, shows the connection alert. An empty list shows
         /// none.
         /// </summary>
