@@ -99,10 +99,10 @@ namespace DorteTia.Mobile.Geo
                 var latitude = c.Latitude*System.Math.PI/180;
                 var longitude = c.Longitude*System.Math.PI/180;
 
-                var cos = System.Math.Cos(latitude);
-                var cosLon = System.Math.Sin(longitude);
-                x += cos*System.Math.Cos(longitude);
-                y += cos*cosLon;
+                var cosLat = System.Math.Cos(latitude);
+                var sinLon = System.Math.Sin(longitude);
+                x += cosLat*System.Math.Cos(longitude);
+                y += cosLat*sinLon;
                 z += System.Math.Sin(latitude);
             }
 

@@ -167,7 +167,7 @@ namespace RemoteAngelFleet
             }
             else
             {
-                customerType = RemoteAngelFleet.Services.Business.RemoteAngel.getUserProfile().CustomerTypeId;
+                customerType = RemoteAngelFleet.Services.Business.RemoteAngel.GetUserProfile().CustomerTypeId;
             }
 
             return customerType;
@@ -344,10 +344,10 @@ namespace RemoteAngelFleet
                 case LOGOUT:
                     pageToShow = _loginPage = _loginPage ?? new Views.LoginPage();
                     CurrentNavigationState = NavigationState.Login;
-                    // DoLogout runs on the cached login page. It must come before setButtonsFlag,
+                    // DoLogout runs on the cached login page. It must come before ToggleButtonsFlag,
                     // and _homePage must already exist at this point.
                     _loginPage.DoLogout();
-                    _homePage.setButtonsFlag();
+                    _homePage.ToggleButtonsFlag();
                     if (Xamarin.Forms.Device.RuntimePlatform == "WinPhone")
                     {
                         // On WinPhone the home page is discarded, so the next HOMEPAGE request

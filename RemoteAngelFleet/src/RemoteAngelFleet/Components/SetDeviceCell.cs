@@ -28,7 +28,7 @@ namespace RemoteAngelFleet.Components {
             set { SetValue(TextOffProperty, value); }
         }
 
-        public SetDeviceItem GetSetDeviceItem {
+        public SetDeviceItem SetDeviceItem {
             get { return (SetDeviceItem)GetValue(SetDeviceItemProperty); }
             set { SetValue(SetDeviceItemProperty, value); }
         }
@@ -68,7 +68,7 @@ namespace RemoteAngelFleet.Components {
         /// </summary>
         public SetDeviceCell()
         {
-            { _setDevicePage = NavigationController.GetDevicePage(); }
+            _setDevicePage = NavigationController.GetDevicePage();
             Image img = new Image { HeightRequest = 50, WidthRequest = 50, Aspect= Aspect.AspectFit, HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
 
 
@@ -96,11 +96,11 @@ namespace RemoteAngelFleet.Components {
             imgContainer.WidthRequest = 50;
             imgContainer.Padding = new Thickness(10, 10, 10, 10);
 
-			StackLayout licdriContainer = App.GetStackContainer(new View[] { id, lic });
-            licdriContainer.Orientation = StackOrientation.Horizontal;
-            licdriContainer.VerticalOptions = LayoutOptions.CenterAndExpand;
-			licdriContainer.HorizontalOptions = LayoutOptions.FillAndExpand;
-            licdriContainer.Padding = new Thickness(10, 10, 10, 10);
+			StackLayout labelsContainer = App.GetStackContainer(new View[] { id, lic });
+            labelsContainer.Orientation = StackOrientation.Horizontal;
+            labelsContainer.VerticalOptions = LayoutOptions.CenterAndExpand;
+			labelsContainer.HorizontalOptions = LayoutOptions.FillAndExpand;
+            labelsContainer.Padding = new Thickness(10, 10, 10, 10);
 
             StackLayout settingContainer = App.GetStackContainer(new View[] { _switcher });
             settingContainer.Orientation = StackOrientation.Horizontal;
@@ -108,7 +108,7 @@ namespace RemoteAngelFleet.Components {
             settingContainer.HorizontalOptions = LayoutOptions.End;
             settingContainer.Padding = new Thickness(10, 10, 10, 10);
 
-			StackLayout actionsContainer = App.GetStackContainer(new View[] { imgContainer, licdriContainer, settingContainer });
+			StackLayout actionsContainer = App.GetStackContainer(new View[] { imgContainer, labelsContainer, settingContainer });
 			actionsContainer.Orientation = StackOrientation.Vertical;
 			actionsContainer.HorizontalOptions = LayoutOptions.FillAndExpand;
 			actionsContainer.Padding = new Thickness(10, 10, 0, 10);
@@ -122,11 +122,10 @@ namespace RemoteAngelFleet.Components {
         /// </summary>
         async void Switch_Toggled(object sender, ToggledEventArgs e) {
             int commandId = _setDevicePage.CommandId;
-            var hubProxy = Alrifen.Mobile.SignalR.SignalRClient.GetHubProxy;
 
             // Reads the current list size on every toggle.
             SetDeviceCell._listCount = SetDevicePage.DeviceListCount();
-            SetDeviceItem switchedItem = ((ListSwitch)sender).GetSetDeviceItem;
+            SetDeviceItem switchedItem = ((ListSwitch)sender).SetDeviceItem;
             ListSwitch switcher = (ListSwitch)sender;
 
 
@@ -136,16 +135,16 @@ namespace RemoteAngelFleet.Components {
                 _setDevicePage.SetListVisibility();
 
                 _setDevicePage.IsBusy = true;
-                // Command 6 sends privacy directly and disables this switch while it runs; any
-                // other command goes through the credits alert, which gets the switch to act on.
+                // Command 6 sends privacy directly and disables this switch while it runs; any other
+                // command goes through the confirmation alert, which gets the switch to act on.
                 if(commandId == 6) {
-                    ((ListSwitch)sender).IsEnabled = false;
+                    switcher.IsEnabled = false;
                     await RemoteAngel.SetPrivacy(new SetPrivacyRequestModel { CommandId = commandId, VehicleId = switchedItem.ID, Enabled = switchedItem.SettingStatus });
                     switcher.IsEnabled = true;
                 } else {
                     // This call is not awaited, so the busy flag is cleared before the user has
                     // answered the alert.
-                    AlertHelper.GetCreditsAlert(_setDevicePage, _user.CustomerId, switchedItem, commandId, switcher);
+                    AlertHelper.CommandConfirmationAlert(_setDevicePage, _user.CustomerId, switchedItem, commandId, switcher);
                 }
 
                 // SetListVisibility runs both before and after the busy state changes.

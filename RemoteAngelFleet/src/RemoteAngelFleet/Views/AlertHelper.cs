@@ -36,7 +36,7 @@ namespace RemoteAngelFleet.Views
         /// Asks for confirmation, then sends the command through the hub. The switch already shows
         /// the requested state, so IsToggled is sent as 1 or 0.
         /// </summary>
-        public static async void GetCreditsAlert(Page page, int customerId, Models.SetDeviceItem item, int commandId, Components.ListSwitch switcher)
+        public static async void CommandConfirmationAlert(Page page, int customerId, Models.SetDeviceItem item, int commandId, Components.ListSwitch switcher)
         {
             IHubProxy hub = SignalRClient.GetHubProxy;
             // Stays true for any other command id, so those are sent without asking.

@@ -16,15 +16,15 @@ namespace RemoteAngelFleet.Views
             // Both pickers and the dialog get a white background on every platform.
             base.StartPicker.BackgroundColor = base.EndPicker.BackgroundColor = Color.White;
             base.BackgroundColor = Color.White;
-            base.StartPicker.TextBackroundColor = SetColor(Xamarin.Forms.Device.RuntimePlatform);
-            base.EndPicker.TextBackroundColor = SetColor(Xamarin.Forms.Device.RuntimePlatform);
+            base.StartPicker.TextBackroundColor = GetColor(Xamarin.Forms.Device.RuntimePlatform);
+            base.EndPicker.TextBackroundColor = GetColor(Xamarin.Forms.Device.RuntimePlatform);
         }
 
         /// <summary>
         /// Only "WinPhone" gets a different text background; iOS, Android and any other platform
         /// name all get white.
         /// </summary>
-        private Color SetColor(string device)
+        private Color GetColor(string device)
         {
             Color result = Color.White;
             switch (device)

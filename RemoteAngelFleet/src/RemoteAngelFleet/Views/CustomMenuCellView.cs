@@ -11,7 +11,7 @@ namespace RemoteAngelFleet.Views
     {
         public CustomMenuCellView() : base()
         {
-            Label lableMenu = new Label
+            Label labelMenu = new Label
             {
                 TextColor = Color.Black,
                 FontSize = 14,
@@ -19,9 +19,9 @@ namespace RemoteAngelFleet.Views
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
             };            
-            lableMenu.SetBinding(Label.TextProperty, "Title");
-            StackLayout label = App.GetStackContainer(lableMenu);
-            label.HorizontalOptions = LayoutOptions.StartAndExpand;
+            labelMenu.SetBinding(Label.TextProperty, "Title");
+            StackLayout labelContainer = App.GetStackContainer(labelMenu);
+            labelContainer.HorizontalOptions = LayoutOptions.StartAndExpand;
 
             var imageMenu = new Image
             {
@@ -31,13 +31,13 @@ namespace RemoteAngelFleet.Views
                 HeightRequest = 30,
             };
             imageMenu.SetBinding(Image.SourceProperty, "Icon");
-            var image = App.GetStackContainer(imageMenu);
+            var imageContainer = App.GetStackContainer(imageMenu);
             // Start keeps the icon column at its own width so the label takes the remaining space.
-            image.HorizontalOptions = LayoutOptions.Start;
+            imageContainer.HorizontalOptions = LayoutOptions.Start;
             // 10 units of padding on the left and right of the icon, none above or below.
-            image.Padding = new Thickness(10, 0);
+            imageContainer.Padding = new Thickness(10, 0);
 
-            var stack = App.GetStackContainer(image, label);
+            var stack = App.GetStackContainer(imageContainer, labelContainer);
             // Horizontal, so icon and label sit side by side instead of stacked.
             stack.Orientation = StackOrientation.Horizontal;
             stack.VerticalOptions = LayoutOptions.FillAndExpand;

@@ -23,7 +23,7 @@ namespace RemoteAngelFleet.Views
         private int _vehicleId = default(int);
         private bool _doCenterRegion = default(bool);
         private VehiclePinPointState _vehicleState = default(VehiclePinPointState);
-        private bool _yetRetrieving = default(bool);
+        private bool _isRetrieving = default(bool);
         private FleetMode _fleetMode = default(FleetMode);
         private OriginCaller _originCaller = default(OriginCaller);
         private AbsoluteLayout _layout;
@@ -271,7 +271,7 @@ namespace RemoteAngelFleet.Views
 
         internal void Refresh()
         {
-            _yetRetrieving = false;
+            _isRetrieving = false;
 
             switch (FleetMode)
             {
@@ -322,7 +322,7 @@ namespace RemoteAngelFleet.Views
         /// <summary>
         /// Unknown platforms get 0, which means no explicit height is requested.
         /// </summary>
-        private static int SetHeightRequest(string device)
+        private static int GetHeightRequest(string device)
         {
             int height = 0;
 
@@ -357,7 +357,7 @@ namespace RemoteAngelFleet.Views
             };
 
             _btnSelectMapType.Clicked += (s, e) => ChangeMapType();
-            _btnSelectMapType.HeightRequest = SetHeightRequest(Device.RuntimePlatform);
+            _btnSelectMapType.HeightRequest = GetHeightRequest(Device.RuntimePlatform);
 
             _busyIndicator = new ActivityIndicator()
             {
@@ -460,7 +460,7 @@ namespace RemoteAngelFleet.Views
         /// <summary>
         /// Imposta le coordinate di locazione dei bottoni contenuti sulla mappa
         /// </summary>
-        private static App.AbsoluteLayoutPosition SetMapButtonPosition(string device)
+        private static App.AbsoluteLayoutPosition GetMapButtonPosition(string device)
         {
             App.AbsoluteLayoutPosition absLayoutPos = App.AbsoluteLayoutPosition.BottomLeft;
 
@@ -484,7 +484,7 @@ namespace RemoteAngelFleet.Views
         {
             if(!_layout.Children.Contains(_btnSelectMapType))
             {
-                Alrifen.Mobile.App.OverlapView(_layout, _btnSelectMapType, SetMapButtonPosition(Device.RuntimePlatform));
+                Alrifen.Mobile.App.OverlapView(_layout, _btnSelectMapType, GetMapButtonPosition(Device.RuntimePlatform));
             }
         }
 
@@ -508,9 +508,9 @@ namespace RemoteAngelFleet.Views
 
         private async void RetrieveVehiclesList()
         {
-            if (!_yetRetrieving)
+            if (!_isRetrieving)
             {
-                _yetRetrieving = true;
+                _isRetrieving = true;
                 ShowBusyIndicator();
 
                 try
@@ -588,7 +588,7 @@ namespace RemoteAngelFleet.Views
                 }
                 finally
                 {
-                    _yetRetrieving = false;
+                    _isRetrieving = false;
                     App.Map.ResumeRefresh();
                     HideBusyIndicator();
                 }
@@ -600,9 +600,9 @@ namespace RemoteAngelFleet.Views
             // This flag and the one in RetrieveVehiclesList make a second call a no-op while one
             // is awaiting. Refresh clears it before switching, so a mode change can overlap an
             // older request, and whichever finishes last draws the map.
-            if (!_yetRetrieving)
+            if (!_isRetrieving)
             {
-                _yetRetrieving = true;
+                _isRetrieving = true;
                 ShowBusyIndicator();
 
                 // The vehicle-list button and the interval button are never on the toolbar
@@ -756,7 +756,7 @@ namespace RemoteAngelFleet.Views
                     // The finally block runs even when the route request throws, so the busy
                     // overlay is removed, the map resumes redrawing and the countdown callback
                     // still resets the counter. The exception then escapes this async void method.
-                    _yetRetrieving = false;
+                    _isRetrieving = false;
                     HideBusyIndicator();
                     // The countdown frame is shown only after a realtime request completes, so it
                     // never appears during the first load.

@@ -61,7 +61,7 @@ namespace RemoteAngelFleet.Views
 			}
 		}
 
-		public void setButtonsFlag()
+		public void ToggleButtonsFlag()
 		{
 			setButtons = !setButtons;
 		}

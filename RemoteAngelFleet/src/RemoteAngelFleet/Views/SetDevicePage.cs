@@ -81,10 +81,10 @@ namespace RemoteAngelFleet.Views
                 Placeholder = AppResources.SearchBarTip,
                 HeightRequest = 50,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                TextColor = SetColor(Device.RuntimePlatform),
+                TextColor = GetColor(Device.RuntimePlatform),
                 BackgroundColor = Color.FromRgb(0, 119, 119),
                 Opacity = 1,
-                PlaceholderColor = SetColor(Device.RuntimePlatform)
+                PlaceholderColor = GetColor(Device.RuntimePlatform)
             };
             _searchBar.TextChanged += (object sender, TextChangedEventArgs e) =>
             {
@@ -141,7 +141,7 @@ namespace RemoteAngelFleet.Views
             _gridLayout.Children.Add(_layoutFrame);
 
             Content = _gridLayout;
-            Disappearing += VehiclesListPage_Disappearing;
+            Disappearing += SetDevicePage_Disappearing;
 
             // IsCompleted is also true when Start faulted or was cancelled, so the first load runs
             // whether or not the connection came up.
@@ -203,7 +203,7 @@ namespace RemoteAngelFleet.Views
             base.OnSizeAllocated(width, height);
         }
 
-        void VehiclesListPage_Disappearing(object sender, EventArgs e)
+        void SetDevicePage_Disappearing(object sender, EventArgs e)
         {
             _listSource.Clear();
         }
@@ -292,7 +292,7 @@ namespace RemoteAngelFleet.Views
             return settingsList;
         }
 
-        Color SetColor(string device)
+        Color GetColor(string device)
         {
             Color color = Color.White;
             // Platforms without a case keep white.
@@ -313,7 +313,7 @@ namespace RemoteAngelFleet.Views
 
         static string _signalRUrl = Globals.BaseAddress;
 
-        private void bg()
+        private void ShowConnectionError()
         {
             AlertHelper.ConnectionErrorAlert(this);
         }

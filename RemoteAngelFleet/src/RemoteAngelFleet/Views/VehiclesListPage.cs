@@ -26,7 +26,7 @@ namespace RemoteAngelFleet.Views
 		/// </summary>
 		private SmartObservableCollection<VehicleItem> _listSource = new SmartObservableCollection<VehicleItem>();
 
-		private bool _yetRetrieving;
+		private bool _isRetrieving;
 
 		private NavigationController.VehicleMode _vehicleMode;
 
@@ -73,10 +73,10 @@ namespace RemoteAngelFleet.Views
 				Placeholder = AppResources.SearchBarTip,
 				HeightRequest = 50,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
-				TextColor = this.SetColor(Device.RuntimePlatform),
+				TextColor = this.GetColor(Device.RuntimePlatform),
 				BackgroundColor = Color.FromRgb(0, 119, 119),
 				Opacity = 1,
-				PlaceholderColor = this.SetColor(Device.RuntimePlatform)
+				PlaceholderColor = this.GetColor(Device.RuntimePlatform)
 			};
 			// Filtering runs on every keystroke as well as on the search button.
 			_searchBar.TextChanged += (sender, e) => { this.FilterLocations(_searchBar.Text); };
@@ -139,7 +139,7 @@ namespace RemoteAngelFleet.Views
 		}
 
 		// color for search bar
-		private Color SetColor(string device)
+		private Color GetColor(string device)
 		{
 			// Platforms not listed below keep white.
 			Color searchBarTxtColor = Color.White;
@@ -238,12 +238,12 @@ namespace RemoteAngelFleet.Views
 		{
             // Only one retrieval runs at a time; an overlapping call returns an empty list at once
             // instead of waiting for the one in progress, which fills the list.
-            if (_yetRetrieving)
+            if (_isRetrieving)
                 return new List<Vehicle>();
             
             try
             {                
-                _yetRetrieving = true;
+                _isRetrieving = true;
                 this.IsBusy = true;
 				// Higher Status values come first; vehicles with equal Status are ordered by
 				// license plate ascending.
@@ -255,7 +255,7 @@ namespace RemoteAngelFleet.Views
             }
             finally
             {
-                _yetRetrieving = false;
+                _isRetrieving = false;
                 this.IsBusy = false;
             }
 

@@ -59,14 +59,6 @@ namespace RemoteAngelFleet.Services.Business
             get { return UserProfile != null && UserProfile.IsAuthenticated; }
         }
 
-        /// <summary>
-        /// Returns the same value as GetUserProfile and the UserProfile property.
-        /// </summary>
-        public static UserProfile getUserProfile()
-        {
-            return UserProfile;
-        }
-
         public static List<ServiceDictionary> GetUserRoles()
         {
 
@@ -77,8 +69,8 @@ namespace RemoteAngelFleet.Services.Business
                 {
                     // The "AUTH" entry with CommandId 0 is added ahead of the server-provided
                     // features for any authenticated profile.
-                    Alrifen.InfoSmartCity.Common.Model.Integration.ServiceDictionary popItem = new Alrifen.InfoSmartCity.Common.Model.Integration.ServiceDictionary() { ServiceCode = "AUTH", CommandId = 0 };
-                    retVal.Add(popItem);
+                    Alrifen.InfoSmartCity.Common.Model.Integration.ServiceDictionary authRole = new Alrifen.InfoSmartCity.Common.Model.Integration.ServiceDictionary() { ServiceCode = "AUTH", CommandId = 0 };
+                    retVal.Add(authRole);
                 }
 
                 if (UserProfile.FeaturesEnabled != null)
