@@ -30,7 +30,6 @@ namespace Alrifen.Mobile.Droid
 
         public CustomMapRenderer()
         {
-            var context = Context;
         }
 
         public override MarkerOptions CreateMarkerOptions(DorteTia.Mobile.Droid.DroidAnnotation annotation)

@@ -164,14 +164,6 @@ namespace DorteTia.Mobile
                 // use it at load time.
                 _engine.Execute(App.GetResource("DorteTia.Mobile.Resources.boot.js"));
 				_engine.Execute(App.GetResource("DorteTia.Mobile.Resources.latlong.js"));
-
-				var l = new LatLon(52.205, 0.119);
-				var m = new LatLon(48.857, 2.351);
-				l.DistanceTo(m);
-
-				var d = new Point(52.205, 0.119);
-				var p = new Point(48.857, 2.351);
-				((LatLon)d).DistanceTo((LatLon)p);
             }
         }
 

@@ -195,11 +195,11 @@ namespace DorteTia.Mobile
         /// </summary>
         public void Clear()
         {
-            SuspendRefresh(); ;
+            SuspendRefresh();
             Pins.Clear();
             PinPoints.Clear();
             Shapes.Clear();
-            ResumeRefresh(); ;
+            ResumeRefresh();
         }
 
         private bool RayCastIntersect(Point tap, Point vertA, Point vertB)

@@ -96,7 +96,7 @@ namespace DorteTia.Mobile.Tests
 
             Assert.InRange(Helpers.Distance(rome, milan, Helpers.Unit.Kilometers), 475, 485);
             Assert.InRange(Helpers.Distance(rome, milan), 295, 301);
-            Assert.InRange(((LatLon)new Point(41.9028, 12.4964)).DistanceTo(new LatLon(45.4642, 9.19)), 475000, 485000);
+            Assert.InRange(new LatLon(41.9028, 12.4964).DistanceTo(new LatLon(45.4642, 9.19)), 475000, 485000);
 
             var center = Helpers.CalculateCenterAndRadius(new List<Position> { rome, milan }, out double radius);
             Assert.InRange(center.Latitude, 43.6, 43.8);

@@ -1,5 +1,3 @@
-using DorteTia.Mobile.Geo;
-
 namespace DorteTia.Mobile.Model
 {
     /// <summary>
@@ -20,10 +18,5 @@ namespace DorteTia.Mobile.Model
         public double X { get; set; }
 
         public double Y { get; set; }
-
-        public static explicit operator LatLon(Point point)
-        {
-            return new LatLon(point.X, point.Y);
-        }
     }
 }

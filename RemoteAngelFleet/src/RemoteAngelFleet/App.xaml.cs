@@ -91,14 +91,14 @@ namespace RemoteAngelFleet
         /// <summary>Setup the login with first open of application.</summary>
         private async void Startup()
         {            
-            string mainPage = "LOGIN";
+            string mainPage = NavigationController.LOGIN;
             var currentUser = GetLoginRequestModel();
             if (currentUser != null)
             {
                 var profile = await RemoteAngel.LoginAsync(currentUser);
                 if (profile != null) 
                 {
-                    mainPage = profile.IsAuthenticated ? "HOMEPAGE" : "LOGIN";
+                    mainPage = profile.IsAuthenticated ? NavigationController.HOMEPAGE : NavigationController.LOGIN;
                     NavigationController.RefreshNavigationMenu(false);
                 }
             }
@@ -111,13 +111,10 @@ namespace RemoteAngelFleet
             
             if (profile != null)
             {
-                var userName = profile.Username;
-                var password = profile.Password;
-
                 return new LoginRequestModel
                 {
-                    Username = userName,
-                    Password = password,
+                    Username = profile.Username,
+                    Password = profile.Password,
                     DeviceType = "",
                     RegistrationId = ""
                 };

@@ -230,7 +230,7 @@ namespace RemoteAngelFleet
 
                         if (pinpoint != null)
                         {
-                            _fleetManagementPage.VehicleId = ((CustomPinPoint)pinpoint).VehicleId;
+                            _fleetManagementPage.VehicleId = pinpoint.VehicleId;
                             _fleetManagementPage.DoCenterRegion = true;
                             _fleetManagementPage.VehicleState = pinpoint.State;
                         }
@@ -505,8 +505,7 @@ namespace RemoteAngelFleet
         /// </summary>
         public static RemoteAngelFleet.Views.SetDevicePage GetDevicePage()
         {
-            Views.SetDevicePage setDevicePage = _setDevicePage = _setDevicePage ?? new Views.SetDevicePage();
-            return setDevicePage;
+            return _setDevicePage = _setDevicePage ?? new Views.SetDevicePage();
         }
     }
 }

@@ -498,12 +498,12 @@ namespace RemoteAngelFleet.Views
 
         private void BtnVehiclesList_Clicked(object sender, System.EventArgs e)
         {
-            BaseNavigationController.NavigateTo("VEHICLESLISTTRACKING");
+            BaseNavigationController.NavigateTo(NavigationController.VEHICLESLISTTRACKING);
         }
 
         private void BtnVehiclesList_Clicked()
         {
-            BaseNavigationController.NavigateTo("VEHICLESLISTTRACKING");
+            BaseNavigationController.NavigateTo(NavigationController.VEHICLESLISTTRACKING);
         }
 
         private async void RetrieveVehiclesList()
@@ -515,7 +515,6 @@ namespace RemoteAngelFleet.Views
 
                 try
                 {
-                    Dictionary<Vehicle, Pin> checklist = new Dictionary<Vehicle, Pin>();
                     List<PinPoint> pinsList = new List<PinPoint>();
                     // Pins are built only from this fetch; if it throws, the map keeps its
                     // previous content and the finally still restores the UI.
@@ -545,9 +544,6 @@ namespace RemoteAngelFleet.Views
                             Address = vp.GetSnippet()
                         };
 
-                        // Indexing rather than Add means a vehicle that appears twice overwrites
-                        // its entry instead of throwing.
-                        checklist[vehicle] = vp.Pin;
                         pinsList.Add(vp);
                     }
 
@@ -663,9 +659,6 @@ namespace RemoteAngelFleet.Views
                                 var endRoute = vehicleRoute.VehiclePositionsList.Where(vp => !vp.IsStopover).Last();
                                 var startRoute = vehicleRoute.VehiclePositionsList.Where(vp => !vp.IsStopover).First();
 
-                                Position pos_first = new Position(endRoute.Latitude, endRoute.Longitude);
-                                Position pos_last = new Position(startRoute.Latitude, startRoute.Longitude);
-
                                 routeItems.Add(new StartRoutePinPoint()
                                 {
                                     VehicleId = VehicleId,
@@ -674,7 +667,7 @@ namespace RemoteAngelFleet.Views
                                     Pin = new Pin()
                                     {
                                         Label = "",
-                                        Position = pos_first
+                                        Position = new Position(endRoute.Latitude, endRoute.Longitude)
                                     }
                                 });
 
@@ -687,7 +680,7 @@ namespace RemoteAngelFleet.Views
                                     Pin = new Pin()
                                     {
                                         Label = "",
-                                        Position = pos_last
+                                        Position = new Position(startRoute.Latitude, startRoute.Longitude)
                                     }
                                 });
                             }

@@ -67,7 +67,7 @@ namespace RemoteAngelFleet.Views
 				}
 				this.HideBusyIndicator();
 				App.NavigationController.RefreshNavigationMenu(false);
-				BaseNavigationController.NavigateTo("HOMEPAGE");
+				BaseNavigationController.NavigateTo(NavigationController.HOMEPAGE);
 			}
 			else if (profile != null && (retVal == false))
 			{

@@ -60,9 +60,7 @@ namespace RemoteAngelFleet.Views
 
             if (user != null)
             {
-                var username = user.Username;
-                var password = user.Password;
-                return new LoginRequestModel() { Username = username, Password = password, DeviceType = "", RegistrationId = "" };
+                return new LoginRequestModel() { Username = user.Username, Password = user.Password, DeviceType = "", RegistrationId = "" };
             }
             return null;
         }
@@ -77,7 +75,7 @@ namespace RemoteAngelFleet.Views
             _timer = new Timer((state) =>
             {
                 // navigate to next page
-                BaseNavigationController.NavigateTo(isAuthenticated ? "HOMEPAGE" : "LOGIN");
+                BaseNavigationController.NavigateTo(isAuthenticated ? NavigationController.HOMEPAGE : NavigationController.LOGIN);
             }, this, 1000, -1, true);
         }
 

@@ -115,7 +115,7 @@ namespace RemoteAngelFleet.Views
 			
 				// Selection is cleared after notifying so the same row can be tapped again.
 				VehicleItem item = ((ListView)s).SelectedItem as VehicleItem;
-				BaseNavigationController.Notify("CustomListItemClickedEvent", new object[] { item, _vehicleMode });
+				BaseNavigationController.Notify(NavigationController.VEHICLESELECTEDEVENT, new object[] { item, _vehicleMode });
 				((ListView)s).SelectedItem = null;
 			};
 			_layout.Children.Add(_listView);
@@ -175,7 +175,7 @@ namespace RemoteAngelFleet.Views
         /// </summary>
         private void _listView_Refreshing(object sender, EventArgs e)
         {
-            ((System.Collections.ObjectModel.Collection<RemoteAngelFleet.Views.VehicleItem>)(_listSource)).Clear();
+            _listSource.Clear();
         }
 
         protected override void OnSizeAllocated(double width, double height)
@@ -193,7 +193,7 @@ namespace RemoteAngelFleet.Views
 		/// </summary>
 		private void VehiclesListPage_Disappearing(object sender, EventArgs e)
 		{
-            ((System.Collections.ObjectModel.Collection<RemoteAngelFleet.Views.VehicleItem>)(_listSource)).Clear();
+            _listSource.Clear();
         }
 
 		/// <summary>
