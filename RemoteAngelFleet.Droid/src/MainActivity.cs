@@ -40,7 +40,7 @@ namespace RemoteAngelFleet.Droid
         }
 
 
-        #region Методы
+        #region Methods
 
         /// <summary>
         /// Отключает отображение строки состояния.

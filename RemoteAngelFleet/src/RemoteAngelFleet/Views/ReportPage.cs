@@ -366,7 +366,7 @@ namespace RemoteAngelFleet.Views
             }
         }
 
-        // *** MÉTODOS PARA INTERVALO ***
+        // Interval dialog
         private void IntervalButtonClicked(object sender, IntervalDialogEventArgs args)
         {
             if (args.Target == "SET")
