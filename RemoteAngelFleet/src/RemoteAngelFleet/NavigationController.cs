@@ -480,7 +480,7 @@ namespace RemoteAngelFleet
                             
                             if (vehicle != null)
                             {
-                                _fleetManagementPage.VehicleId = Convert.ToInt32(vehicle.ID);
+                                _fleetManagementPage.VehicleId = vehicle.ID;
                                 _fleetManagementPage.DoCenterRegion = true;
                             }
                             // VEHICLETRACKING then clears the page, and since a VehicleItem is not

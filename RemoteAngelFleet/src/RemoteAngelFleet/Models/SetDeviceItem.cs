@@ -91,10 +91,8 @@ namespace RemoteAngelFleet.Models
                     break;
             }
 
-            // Convert.ToInt32 and Convert.ToBoolean return 0 and false for null but throw on text
-            // they cannot parse, such as a non-numeric id or a DeviceStatus other than "True" or
-            // "False".
-            return new SetDeviceItem { ID = Convert.ToInt32(deviceSettings.VehicleId), IconText = deviceSettings.IconText, ImageSource = imageSourceString, LicensePlate = deviceSettings.LicensePlate,  State = deviceSettings.Status, SettingStatus = Convert.ToBoolean(deviceSettings.DeviceStatus), Enabled = deviceSettings.Enabled };
+            // A DeviceStatus of 0 turns the switch off; any other value turns it on.
+            return new SetDeviceItem { ID = deviceSettings.VehicleId, IconText = deviceSettings.IconText, ImageSource = imageSourceString, LicensePlate = deviceSettings.LicensePlate,  State = deviceSettings.Status, SettingStatus = Convert.ToBoolean(deviceSettings.DeviceStatus), Enabled = deviceSettings.Enabled };
 
         }
     }
